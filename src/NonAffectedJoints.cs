@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class NonAffectedJoints {
+	public	Transform	joint;
+	public	float		effect;
+}

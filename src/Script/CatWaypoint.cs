@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CatWaypoint : MonoBehaviour
+{
+	public	string	eventName;
+	public	GameObject	go;
+
+}

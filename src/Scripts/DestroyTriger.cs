@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DestroyTriger : MonoBehaviour {
+	
+	public BossAzazelAltar myAltar;
+	public int ChainNum;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class IfHardMode : MonoBehaviour {
+	void Start () {
+		if (theOne.oneThis.oneShooterRoot.HardMode)
+		this.gameObject.SetActive(true);
+	}
+}

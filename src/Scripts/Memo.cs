@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Memo : MonoBehaviour {
+
+	public string[] memo;	
+}
