@@ -1984,7 +1984,7 @@ public class BossDynamo : MonoBehaviour
 		}
 	}
 
-	public void HitByGun(Gun thisGun)
+	public void HitByGun(Gun thisGun = null)
 	{
 		float damage = 0f;
 

@@ -158,14 +158,15 @@ namespace UnityEngine
 			CollisionFlags flags = CollisionFlags.None;
 			var hits = new List<ControllerColliderHit>();
 			var own = new List<Collider> { this };
-			Func<Collider, bool> skip = c => c.transform.IsChildOf(self);
+			Func<Physics.Entry, bool> skip = e => e.c.transform.IsChildOf(self);
 			if (motion.magnitude >= minMoveDistance)
 			{
-				Physics.Depenetrate(own, skip, self);
+				List<Physics.Entry> others = Physics.Entries();
+				Physics.Depenetrate(own, others, skip, self);
 				float travelled = 0f;
 				for (int i = 0; i < 4 && remaining.sqrMagnitude > 1e-12f; i++)
 				{
-					Physics.Contact hit = Physics.Sweep(own, remaining, skip);
+					Physics.Contact hit = Physics.Sweep(own, others, remaining, skip);
 					self.position += remaining * hit.t;
 					travelled += remaining.magnitude * hit.t;
 					if (hit.collider == null) break;

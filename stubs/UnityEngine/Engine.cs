@@ -27,13 +27,15 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
+			foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) { c.destroyed = true; c.OnRemoved(); } }
 			objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); delayedDestroys.Clear(); log.Clear();
 			pendingLevel = null; quitRequested = false; LevelLoaded = null;
 			Time.ResetClock();
 			Application.loadedLevelName = ""; Application.loadedLevel = 0;
 			Physics.ResetState();
 			Input.ResetState();
+			Screen.SetResolution(1280, 720, false);
+			Random.seed = 0;
 		}
 
 		// A GameObject that stands for a prefab asset: it is not in the scene and its scripts get no messages.

@@ -176,7 +176,7 @@ namespace UnityEngine
 			if ((k & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
 		}
 
-		internal void Integrate(float dt)
+		internal void Integrate(float dt, List<Physics.Entry> others)
 		{
 			impactVelocity = v;
 			if (isKinematic || sleeping) return;
@@ -188,12 +188,12 @@ namespace UnityEngine
 			impactVelocity = v;
 			Transform self = transform;
 			List<Collider> own = detectCollisions ? Colliders().Where(c => !c.isTrigger).ToList() : new List<Collider>();
-			Func<Collider, bool> skip = c => c.attachedRigidbody == this;
-			if (own.Count > 0) Physics.Depenetrate(own, skip, self);
+			Func<Physics.Entry, bool> skip = e => e.rb == this;
+			if (own.Count > 0) Physics.Depenetrate(own, others, skip, self);
 			Vector3 disp = v * dt;
 			for (int i = 0; i < 4 && disp.sqrMagnitude > 1e-14f; i++)
 			{
-				Physics.Contact hit = own.Count > 0 ? Physics.Sweep(own, disp, skip) : new Physics.Contact { t = 1f };
+				Physics.Contact hit = own.Count > 0 ? Physics.Sweep(own, others, disp, skip) : new Physics.Contact { t = 1f };
 				self.position += disp * hit.t;
 				if (hit.collider == null) break;
 				Vector3 n = hit.normal;
@@ -211,6 +211,7 @@ namespace UnityEngine
 				Constrain();
 			}
 			if (w.sqrMagnitude > 1e-12f) self.rotation = Quaternion.AngleAxis(w.magnitude * Mathf.Rad2Deg * dt, w) * self.rotation;
+			Physics.Refresh(others, this);
 		}
 	}
 
@@ -423,23 +424,36 @@ namespace UnityEngine
 			return -best;
 		}
 
-		static Func<Collider, bool> Blocks(Collider a, Func<Collider, bool> skip) { return b => !b.isTrigger && !skip(b) && !Ignored(a, b); }
+		internal static List<Entry> Entries()
+		{
+			if (stepEntries != null) return stepEntries;
+			return Live().Select(MakeEntry).ToList();
+		}
+		static Entry MakeEntry(Collider c) { Shape s = c.GetShape(); return new Entry { c = c, s = s, b = s.bounds, rb = c.attachedRigidbody }; }
+		internal static void Refresh(List<Entry> entries, Rigidbody moved)
+		{
+			foreach (Entry e in entries) if (ReferenceEquals(e.rb, moved)) { e.s = e.c.GetShape(); e.b = e.s.bounds; }
+		}
+		static bool Blocks(Collider a, Entry e, Func<Entry, bool> skip) { return !e.c.isTrigger && !skip(e) && !Ignored(a, e.c); }
 
-		internal static void Depenetrate(List<Collider> own, Func<Collider, bool> skip, Transform mover)
+		internal static void Depenetrate(List<Collider> own, List<Entry> others, Func<Entry, bool> skip, Transform mover)
 		{
 			for (int pass = 0; pass < 2; pass++)
 				foreach (Collider a in own)
-					foreach (Collider b in Live().Where(Blocks(a, skip)))
+				{
+					Shape sa = a.GetShape();
+					Bounds ba = sa.bounds;
+					foreach (Entry e in others)
 					{
-						Shape sa = a.GetShape(), sb = b.GetShape();
-						if (!sa.bounds.Intersects(sb.bounds)) continue;
-						float gap = Separation(sa, sb, out Vector3 n, out Vector3 _);
-						if (gap < -1e-4f) mover.position += n * (Skin * 0.5f - gap);
+						if (!ba.Intersects(e.b) || !Blocks(a, e, skip)) continue;
+						float gap = Separation(sa, e.s, out Vector3 n, out Vector3 _);
+						if (gap < -1e-4f) { mover.position += n * (Skin * 0.5f - gap); sa = a.GetShape(); ba = sa.bounds; }
 					}
+				}
 		}
 
-		// Earliest contact (fraction t of disp) of the moving colliders with the blocking colliders; t = 1 when free.
-		internal static Contact Sweep(List<Collider> own, Vector3 disp, Func<Collider, bool> skip)
+		// Earliest contact (fraction t of disp) of the moving colliders with the blocking ones; t = 1 when free.
+		internal static Contact Sweep(List<Collider> own, List<Entry> others, Vector3 disp, Func<Entry, bool> skip)
 		{
 			var best = new Contact { t = 1f };
 			float len = disp.magnitude;
@@ -450,15 +464,15 @@ namespace UnityEngine
 				Bounds swept = sa.bounds;
 				swept.Encapsulate(sa.Moved(disp).bounds);
 				swept.Expand(Skin * 4f);
-				foreach (Collider b in Live().Where(Blocks(a, skip)))
+				foreach (Entry e in others)
 				{
-					Shape sb = b.GetShape();
-					if (!swept.Intersects(sb.bounds)) continue;
+					if (!swept.Intersects(e.b) || !Blocks(a, e, skip)) continue;
+					Shape sb = e.s;
 					float gap = Separation(sa, sb, out Vector3 n0, out Vector3 p0);
 					if (gap < Skin)
 					{
 						// Already touching: blocks only a move into it.
-						if (Vector3.Dot(disp, n0) < 0f && best.t > 0f) best = new Contact { collider = b, normal = n0, point = p0, t = 0f };
+						if (Vector3.Dot(disp, n0) < 0f && best.t > 0f) best = new Contact { collider = e.c, normal = n0, point = p0, t = 0f };
 						continue;
 					}
 					int steps = Mathf.Clamp(Mathf.CeilToInt(len * best.t / Mathf.Max(0.005f, sa.thickness + sb.thickness)), 1, 200);
@@ -474,7 +488,7 @@ namespace UnityEngine
 							if (Separation(sa.Moved(disp * mid), sb, out Vector3 _, out Vector3 _) >= Skin) lo = mid; else hi = mid;
 						}
 						Separation(sa.Moved(disp * lo), sb, out Vector3 n, out Vector3 p);
-						best = new Contact { collider = b, normal = n, point = p, t = lo };
+						best = new Contact { collider = e.c, normal = n, point = p, t = lo };
 						break;
 					}
 				}
@@ -490,35 +504,33 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.SceneObjects())
 				if (go.activeInHierarchy)
 					foreach (Component c in go.components) if (c is Rigidbody rb && !rb.destroyed) bodies.Add(rb);
-			stepColliders = Live();
-			try { foreach (Rigidbody rb in bodies) rb.Integrate(dt); }
-			finally { stepColliders = null; }
-			DetectPairs(Live());
+			List<Entry> entries = Entries();
+			stepEntries = entries;
+			try { foreach (Rigidbody rb in bodies) if (!rb.destroyed) rb.Integrate(dt, entries); }
+			finally { stepEntries = null; }
+			DetectPairs(entries.Where(e => e.c.live).ToList());
 		}
 
-		static bool Dynamic(Collider c) { return c is CharacterController || c.attachedRigidbody != null; }
-
-		static void DetectPairs(List<Collider> live)
+		static void DetectPairs(List<Entry> live)
 		{
 			var now = new Dictionary<long, Pair>();
-			Shape[] shapes = live.Select(c => c.GetShape()).ToArray();
-			Bounds[] bounds = shapes.Select(s => s.bounds).ToArray();
-			bool[] dynamic = live.Select(Dynamic).ToArray();
+			bool[] dynamic = live.Select(e => e.rb != null || e.c is CharacterController).ToArray();
 			for (int i = 0; i < live.Count; i++)
 			{
 				if (!dynamic[i]) continue;
 				for (int j = 0; j < live.Count; j++)
 				{
 					if (i == j || dynamic[j] && j < i) continue;
-					Collider a = live[i], b = live[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Entry ea = live[i], eb = live[j];
+					Collider a = ea.c, b = eb.c;
+					Rigidbody ra = ea.rb, rb = eb.rb;
+					Bounds ba = ea.b;
+					ba.Expand(ContactOffset * 2f);
+					if (!ba.Intersects(eb.b)) continue;
 					if (ra != null && ra == rb || ra != null && !ra.detectCollisions || rb != null && !rb.detectCollisions || Ignored(a, b)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && !(ra != null && !ra.isKinematic || rb != null && !rb.isKinematic)) continue;
-					Bounds ba = bounds[i];
-					ba.Expand(ContactOffset * 2f);
-					if (!ba.Intersects(bounds[j])) continue;
-					float gap = Separation(shapes[i], shapes[j], out Vector3 n, out Vector3 p);
+					float gap = Separation(ea.s, eb.s, out Vector3 n, out Vector3 p);
 					if (trigger ? gap >= 0f : gap > ContactOffset) continue;
 					now[Key(a, b)] = new Pair { a = a, b = b, trigger = trigger, normal = n, point = p };
 				}

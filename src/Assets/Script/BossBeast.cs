@@ -451,7 +451,7 @@ public class BossBeast : MonoBehaviour
 	//*******************************************************************************
 	//HIT
 	//*******************************************************************************
-	public void HitByGun(Gun thisGun){
+	public void HitByGun(Gun thisGun = null){
 		rotateSpeedB=40;
 		
 		float damage=0;

@@ -211,8 +211,9 @@ public class BossAzazelStone : MonoBehaviour
             }
         }
     }
-    public void SetAttack(bool onOff)
+    public void SetAttack(bool s)
     {
+        bool onOff = s;
         if (onOff == isAttack)
         {
             return;

@@ -5,6 +5,7 @@ using System.Collections;
 public class MobsManager : MonoBehaviour
 {
 	private theOne one;
+	public static class ArrayKind { public const int SP = 1; } //group number of spawned mobs (AddMobB takes only group 1)
 
 	public Transform[] mobOs; //total size of group O
 	internal int mobOsCount;

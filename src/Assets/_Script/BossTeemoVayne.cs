@@ -378,7 +378,7 @@ public class BossTeemoVayne : MonoBehaviour
         }
     }
 
-    public void HitByGun(Gun thisGun)
+    public void HitByGun(Gun thisGun = null)
     {
         if (isDead == true) { return; }
         combos++;

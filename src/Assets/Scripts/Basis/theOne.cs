@@ -59,6 +59,7 @@ public class theOne : MonoBehaviour
         keySign,
         explosionSimple,
         explosionSmall,
+        effectSnipe,
         itemCaseC = 6,
         itemCaseD = 7,
         HealthKit = 8,
@@ -107,10 +108,10 @@ public class theOne : MonoBehaviour
     //------------------
     //通用静态函数
     //------------------
-    public static Vector3 SetDirection(Vector3 vector3, bool isXZ)
+    public static Vector3 SetDirection(Vector3 vector3, bool windowBare)
     {
         {
-            if (isXZ)
+            if (windowBare)
             {
                 vector3.y = 0.0f;
             }

@@ -1,18 +1,16 @@
 using UnityEngine;
 using System.Collections;
 
-// A text display of the HUD (HP, bullets, level, quest...): SetText shows a string on the label of its object.
-// alignment: 0 left, 1 centre, 2 right (kept for the label's layout).
+// A text display of the HUD (HP, bullets, level, quest...): SetText shows a string on the label of its object,
+// padded on the left to minLength characters (0: as it is), so that counters keep their width.
 public class StringLabel : MonoBehaviour {
 
 	internal string text = "";
-	internal int alignment;
 
 	UILabel myUILabel;
 
-	public void SetText (string text, int alignment) {
-		this.text = text ?? "";
-		this.alignment = alignment;
+	public void SetText (string text, int minLength) {
+		this.text = (text ?? "").PadLeft(Mathf.Max(0, minLength));
 
 		if(myUILabel == null){
 			myUILabel = GetComponent<UILabel>();

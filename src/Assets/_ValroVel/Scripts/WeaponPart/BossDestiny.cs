@@ -2178,7 +2178,7 @@ public class BossDestiny : MonoBehaviour
 		{isAngry = true;}
 	}
 	
-	public void HitByGun(Gun thisGun)
+	public void HitByGun(Gun thisGun = null)
 	{
 		if(actionName == "BackTumble"){return;}
 		if(isLynch && !meIsCenter)
