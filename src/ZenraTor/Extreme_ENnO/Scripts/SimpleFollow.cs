@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 // Keeps its object on theTarget plus offset: at once when smoothFollow is 0 or less, else easing in (smoothFollow per second).
-// When the target is gone it lets go and disables itself, so the effects riding on it know they are left behind.
+// When the target is destroyed it lets go and disables itself, so the effects riding on it know they are left behind;
+// with no target set yet it just waits.
 public class SimpleFollow : MonoBehaviour {
 
 	public Transform theTarget;
@@ -11,7 +12,9 @@ public class SimpleFollow : MonoBehaviour {
 
 	void LateUpdate () {
 		if(theTarget == null){
-			enabled = false;
+			if((object)theTarget != null){
+				enabled = false;
+			}
 			return;
 		}
 

@@ -15,7 +15,7 @@ public class BossDestiny : MonoBehaviour
 	public MeleeWeaponTrail mySwordTrail;
 	ParticleSystem[] effect_auras;
 	public GameObject[] myWings;
-	public MimicAnimator[] myMimics;
+	public JHMimicAnimator[] myMimics;
 	float wingAngle = 20.0f;
 	public AudioClip[] audioClips;
 	public BossDestiny[] copys;
