@@ -112,7 +112,7 @@ public class Mob : MonoBehaviour
 	protected float timeTo_thinkMobAI;
 	protected float timeTo_timeOut;
 	
-	internal enum SolidAction {none, hit = 10, dead, fakeDead, wakeDead, dontMove = 20, melee = 21};
+	internal enum SolidAction {none, stand = none, normal = none, hit = 10, dead, fakeDead, wakeDead, dontMove = 20, melee = 21};
 	internal SolidAction currentSolidAction;
 	
 	internal bool mustDontMove;
@@ -180,6 +180,7 @@ public class Mob : MonoBehaviour
 	internal UIFollowTarget myUIFollowTargetB;
 	internal UIFollowTarget myUIFollowTargetHelp;
 	protected sbyte moveLittleLeftOrRight;
+	protected Transform myTransform { get { return transform; } }
 
 	protected virtual void Awake()
 	{
