@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 
 // The chat lines of one talk (a ChatOnlyEvent, the player's chat data), read by index: strings()[i].
-// The lines ship as a text file beside this script: StringStore/<name of this object>.txt, one line per index.
+// The lines ship beside the game as StringStore/<name of this object>.txt, one line per index.
 public class StringStore : MonoBehaviour {
 
 	string[] lines;
@@ -16,7 +16,7 @@ public class StringStore : MonoBehaviour {
 	}
 
 	static string[] Load (string storeName) {
-		string path = Path.Combine(DataFolder(), storeName + ".txt");
+		string path = Path.Combine(System.AppContext.BaseDirectory, "StringStore", storeName + ".txt");
 		if(!File.Exists(path)){
 			Debug.LogError("StringStore: no lines for '" + storeName + "' (" + path + ")");
 			return new string[0];
@@ -26,17 +26,5 @@ public class StringStore : MonoBehaviour {
 			fileLines[i] = fileLines[i].Replace("\\n", "\n");
 		}
 		return fileLines;
-	}
-
-	// The StringStore folder beside this script; if the game was built elsewhere, the one in src/Scripts above the running program.
-	static string DataFolder ([System.Runtime.CompilerServices.CallerFilePath] string sourcePath = "") {
-		string folder = Path.Combine(Path.GetDirectoryName(sourcePath) ?? "", "StringStore");
-		if(Directory.Exists(folder)) return folder;
-
-		for(DirectoryInfo d = new DirectoryInfo(System.AppContext.BaseDirectory); d != null; d = d.Parent){
-			string candidate = Path.Combine(d.FullName, "src", "Scripts", "StringStore");
-			if(Directory.Exists(candidate)) return candidate;
-		}
-		return folder;
 	}
 }
