@@ -9,10 +9,11 @@ using UnityEngine;
 public static class Scene
 {
 	// The levels in build order (inferred from the level names the scripts compare and the stage scripts' start events),
-	// each but the first with the EAP_* script and the start event of its event object.
+	// each but the first with the EAP_* script and the start event of its event object, and the height of its start point
+	// where the start event puts the player lower than the ground level y 0 (Axis21_1a: y -8).
 	public static readonly string[] Levels = {
 		"Stage0",
-		"Stage1-1 EAP_Axis21 Axis21_1a", "Stage1-2 EAP_Axis21 Axis21_2a", "Stage1-3 EAP_Axis21 Axis21_3a", "Stage1-4 EAP_Axis21 Axis21_4a",
+		"Stage1-1 EAP_Axis21 Axis21_1a -8", "Stage1-2 EAP_Axis21 Axis21_2a", "Stage1-3 EAP_Axis21 Axis21_3a", "Stage1-4 EAP_Axis21 Axis21_4a",
 		"Harbor1 EAP_Harbor Harbor1Start", "Harbor2 EAP_Harbor Harbor2Start", "Harbor3 EAP_Harbor Harbor3Start",
 		"Harbor4 EAP_Harbor2 Harbor4Start", "Harbor5 EAP_Harbor2 Harbor5Start", "Harbor6 EAP_Harbor2 Harbor6Start",
 		"Factory1 EAP_Factory Factory1Start", "Factory2 EAP_Factory Factory2Start", "Factory3 EAP_Factory Factory3Start",
@@ -65,15 +66,13 @@ public static class Scene
 		BuildLevel(Levels.FirstOrDefault(l => l.Split(' ')[0] == level) ?? level);
 	}
 
-	// The height of the stand-in floor of every level and of the player's start point: the lowest place a start event
-	// puts the player (Axis21_1a, y -8), so that no start drops him out of the level.
-	const float floor = -8f;
-
-	// What every level's scene holds for the core: MobsManager, the music (BGM), BetweenPosition, ground under the player,
-	// and for a stage the event object Events/Start with its EAP_* script and the start point (child 0), where the player is put.
+	// What every level's scene holds for the core: MobsManager, the music (BGM), BetweenPosition, ground under the player
+	// (at y 0, where the mobs' code has its ground, or at the stage's start height), and for a stage the event object
+	// Events/Start with its EAP_* script and the start point (child 0), where the player is put.
 	static void BuildLevel(string entry)
 	{
 		string[] parts = entry.Split(' ');
+		float floor = parts.Length > 3 ? float.Parse(parts[3], System.Globalization.CultureInfo.InvariantCulture) : 0f;
 		GameObject mobs = Inactive("MobsManager", null);
 		MobsManager mobsManager = mobs.AddComponent<MobsManager>();
 		mobsManager.mobOs = new Transform[8];
@@ -90,7 +89,7 @@ public static class Scene
 		box.center = new Vector3(0, -0.5f, 0);
 		box.size = new Vector3(400, 1, 400);
 		var roots = new List<GameObject> { mobs, bgm, between, ground };
-		if (parts.Length == 3)
+		if (parts.Length >= 3)
 		{
 			GameObject events = Inactive("Events", null);
 			GameObject start = Node("Start", events.transform);
@@ -101,7 +100,7 @@ public static class Scene
 			roots.Add(events);
 		}
 		foreach (GameObject root in roots) root.SetActive(true);
-		if (parts.Length == 3) Player.SetMyTransform(new Vector3(0, floor, 0), 0f);
+		if (parts.Length >= 3) Player.SetMyTransform(new Vector3(0, floor, 0), 0f);
 	}
 
 	// The boot scene: theOne (kept from level to level) with the player, the camera rig, the aim rig and the text stores;
@@ -115,25 +114,45 @@ public static class Scene
 		GameObject oneGo = Inactive("theOne", null);
 		theOne one = oneGo.AddComponent<theOne>();
 		one.oneUIRoot = uiRoot;
-		one.effect_lockOn = Prefab("effect_lockOn");
-		one.effect_simpleHit_original = Prefab("effect_simpleHit");
+		one.effect_lockOn = LockOnPrefab();
+		one.effect_simpleHit_original = Prefab("effect_simpleHit", typeof(ParticleSystem));
 		one.effect_explosionSmall_original = Prefab("effect_explosionSmall");
 		one.effect_explosionBig_original = Prefab("effect_explosionBig");
 		one.effect_bulletHole_concrete = Prefab("effect_bulletHole_concrete");
 		one.effect_bulletHole_metal = Prefab("effect_bulletHole_metal");
 		one.effect_bulletHole_softBody = Prefab("effect_bulletHole_softBody");
-		one.effects = Enumerable.Range(0, 8).Select(i => Prefab("effect" + i)).ToArray();
+		one.effects = Enumerable.Range(0, 11).Select(i => Prefab("effect" + i)).ToArray();
 		string[] goNames = Enum.GetNames(typeof(theOne.GOCode));
 		one.gos = Enumerable.Range(0, 31).Select(i => Prefab(i < goNames.Length ? goNames[i] : "go" + i)).ToArray();
+		one.gos[(int)theOne.GOCode.keySign].name = "effect_keySign";	// a dead key carrier finds its sign by this name
+		// what the scripts take from them: explosions (effects 1-3: barrels, mines, bombs; gos 13, 14: bosses, drones), the
+		// alert mark (effects 4) and the help-call skull (effects 10) that follow their mob, the presence arrow at the screen's
+		// edge (effects 5), the gate's holy fire (effects 7), the warning column and range of a landing blow (gos 11, 12), the
+		// snipers' aim ring (gos 5 effectSnipe of the sniper tower, gos 25 of the sniper), the ash of a dead mob (gos 21)
+		foreach (GameObject blast in new[] { one.effects[1], one.effects[2], one.effects[3], one.gos[13], one.gos[14] }) ExplosionPrefab(blast);
+		foreach (GameObject follower in new[] { one.effects[4], one.effects[10], one.gos[11] }) follower.AddComponent<SimpleFollow>();
+		Node("Arrow", one.effects[5].transform, typeof(MeshRenderer)).renderer.material = new Material(Shader.Find("Particles/Additive")) { name = "arrow" };
+		Node("HolyFireStrike", one.effects[7].transform).SetActive(false);
+		one.gos[12].AddComponent<Effect_warningRange>();
+		foreach (GameObject mark in new[] { one.gos[(int)theOne.GOCode.effectSnipe], one.gos[25] })
+		{
+			mark.AddComponent<SimpleFollow>();
+			Effect_snipe_Mob snipe = mark.AddComponent<Effect_snipe_Mob>();
+			snipe.normalColor = Color.red;
+			snipe.disableColor = Color.gray;
+			Node("Ring", mark.transform, typeof(MeshRenderer), typeof(simpleRotateBillboard));
+		}
+		one.gos[21].AddComponent<ParticleSystem>();
 		one.audio_hitBarrel = Clip("hitBarrel", 1);
 		one.audio_hitChainlink = Clip("hitChainlink", 1);
 		one.audioClips = Clips("theOne", 10, 1);
 		one.materials = new[] { new Material(Shader.Find("Transparent/Diffuse")) { name = "material0" } };
-		// 0 what a melee blow meets, 1 sight, 2 bodies, 4/9/11 ground, 5 the player's guns, 6 the mobs' guns, 7/8/10 solid things
+		// 0 what a melee blow meets, 1 sight, 2 bodies, 4/9/11 ground, 5 the player's guns, 6 the mobs' guns, 7 the sight of
+		// watchers, aliens and turrets, 8/10 solid things
 		int solid = Bits(Layer.Default, Layer.Ground, Layer.Wall), ground = Bits(Layer.Default, Layer.Ground);
 		int player = Bits(Layer.Player), shootable = Bits(Layer.Shootable);
 		one.layerMasks = new LayerMask[] { player | shootable, solid | player, player | shootable | Bits(Layer.Mob), 0, ground,
-			solid | shootable, solid | player, solid, solid, ground, solid, ground };
+			solid | shootable, solid | player, solid | player, solid, ground, solid, ground };
 
 		GameObject texts = Node("TextDatas", oneGo.transform);
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "TextDatas"), "*.txt").OrderBy(f => f))
@@ -179,13 +198,17 @@ public static class Scene
 		shrt.testBGUIStyle = new GUIStyle();
 		shrt.material_distortion = new Material(Shader.Find("FX/Glass/Stained BumpDistort")) { name = "distortion" };
 		shrt.grenade_ob1 = Prefab("grenade_ob1", typeof(Rigidbody), typeof(SphereCollider), typeof(Grenade));
-		shrt.grenade_ob1.GetComponent<Grenade>().effect0 = Prefab("effect_explosion", typeof(SimpleFollow), typeof(Explosion));
+		shrt.grenade_ob1.GetComponent<Grenade>().effect0 = ExplosionPrefab(Prefab("effect_explosion"));
 		shrt.droneBomb_ob0 = Prefab("droneBomb_ob0");
-		shrt.theSBPCs = new[] { BodyPrefab() };
+		shrt.theSBPCs = one.theSBPCs = new[] { BodyPrefab() };	// the bots' bodies too
 		shrt.fragRing = Node("fragRing", oneGo.transform);
 		shrt.fragRing.SetActive(false);
 		shrt.ScreenShotObject = Node("ScreenShotObject", uiRoot.transform);
 		shrt.ScreenShotObject.SetActive(false);
+		Transform pub = uiRoot.transform.Find("panel__Public");
+		shrt.spotSprite_spotA = pub.Find("SpotSprite_spotA").gameObject;
+		shrt.spotSprite_spotB = pub.Find("SpotSprite_spotB").gameObject;
+		shrt.spotSprite_fingerA = pub.Find("SpotSprite_fingerA").gameObject;
 		Node("ShootPivot", playerGo.transform).transform.localPosition = new Vector3(0f, 1.2f, 0f);
 		Node("ring_noiseRange", playerGo.transform, typeof(MeshRenderer)).renderer.material = new Material(Shader.Find("Particles/Additive")) { name = "ring" };
 		Node("ring_moveDirection", playerGo.transform);
@@ -243,6 +266,14 @@ public static class Scene
 		Panel(root, "panel_PauseMenu", 0).gameObject.SetActive(false);
 		NGUIPanel jtj = Panel(root, "jtjPanel", 4);
 		for (int i = 0; i < 4; i++) Widget(jtj, i, "jtj" + i, true, ":UISprite", ":TweenAlpha");
+		// the HUD root, with the templates of the labels that follow each mob and each PvP bot (assets, copied by name)
+		GameObject hud = Node("HUD", root.transform, typeof(HUDRoot));
+		foreach (string n in new[] { "TheFollowingLabel", "FollowPvPBot" })
+		{
+			GameObject label = Prefab(n, typeof(UIFollowTarget));
+			Node("Label", Node("Center", label.transform).transform, typeof(UILabel));
+			label.transform.parent = hud.transform;
+		}
 		return uiRoot;
 	}
 
@@ -321,6 +352,26 @@ public static class Scene
 		GameObject go = Node(name, parent);
 		go.SetActive(false);
 		return go;
+	}
+
+	// an explosion effect: it follows what blew, and shows its warning mark first (public: a level's blasts are made so too)
+	public static GameObject ExplosionPrefab(GameObject go)
+	{
+		go.AddComponent<SimpleFollow>();
+		GameObject warning = Node("effect_warning", go.transform);
+		warning.SetActive(false);
+		go.AddComponent<Explosion>().effect_warning = warning;
+		return go;
+	}
+
+	// the lock-on mark of the player's held shot: the reticle (Effect_snipe, following the target) with the lock rings
+	// (their inner and outer parts pop, Effect_lockOn, and spin) and the reticle's own spinning mesh
+	static GameObject LockOnPrefab()
+	{
+		GameObject mark = Prefab("effect_lockOn", typeof(SimpleFollow), typeof(Effect_snipe));
+		foreach (string ring in new[] { "effect_lockOnInner", "effect_lockOnOuter" }) Node(ring, mark.transform, typeof(Effect_lockOn), typeof(simpleRotate));
+		Node("snipeRing", mark.transform, typeof(MeshRenderer), typeof(simpleRotate));
+		return mark;
 	}
 
 	static GameObject Prefab(string name, params Type[] components)

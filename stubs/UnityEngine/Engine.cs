@@ -153,7 +153,7 @@ namespace UnityEngine
 				foreach (Component c in go.components.ToArray())
 				{
 					if (c.destroyed) continue;
-					if (now) Wake(c);
+					if (now) { c.OnAttachedToScene(); Wake(c); }	// engine parts (sources, animations, particles) start on activation, as Unity's do
 					else if (c is Behaviour b)
 					{
 						SendEnable(b, false);

@@ -79,8 +79,11 @@ namespace UnityEngine
 		}
 		public void Stop() { playing = false; seek = 0f; }
 		public void Pause() { if (Running) { seek = time; playing = false; } }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) oneShots.Add(new KeyValuePair<AudioClip, float>(clip, volumeScale)); }
+		// Not Unity API: the clips PlayOneShot played on this source, with their volume scale, for hosts that check what was heard.
+		public List<KeyValuePair<AudioClip, float>> oneShots { get { return shots ?? (shots = new List<KeyValuePair<AudioClip, float>>()); } }
+		[NonSerialized] List<KeyValuePair<AudioClip, float>> shots;
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)

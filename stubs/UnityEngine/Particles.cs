@@ -92,11 +92,13 @@ namespace UnityEngine
 			state = State.Playing;
 		}
 
+		// When it enters the scene active, and when its object becomes active again (before the scripts' Start): particles gone, Play On Awake starts anew.
 		internal override void OnAttachedToScene()
 		{
 			if (!gameObject.activeInHierarchy) return;
 			lastFrame = Time.frameCount;
-			if (playOnAwake) { Begin(); autoStarted = true; }
+			particles.Clear();
+			if (playOnAwake) { state = State.Stopped; Begin(); autoStarted = true; }
 		}
 
 		internal override void EngineUpdate()

@@ -64,8 +64,8 @@ public class MobSpawnerRepeat : MonoBehaviour
 				mob.transform.parent = transform.parent;
 				Mob mobMob = mob.GetComponent<Mob>();
 
-				one.oneMobsManager.AddMob(mob.transform, MobsManager.ArrayKind.SP);
 				mobMob.indexNumber = one.oneMobsManager.mobAsCount;
+				one.oneMobsManager.AddMob(mob.transform, MobsManager.ArrayKind.SP);
 				mobAsCount = one.oneMobsManager.mobAsCount;
 			
 				if(mobMob.name == "Mob_Zombie" || mobMob.name == "Mob_ZombieFat") 
@@ -126,8 +126,8 @@ public class MobSpawnerRepeat : MonoBehaviour
 
 				mob.transform.parent = transform.parent;
 				Mob mobMob = mob.GetComponent<Mob>();
-				one.oneMobsManager.AddMob(mob.transform, MobsManager.ArrayKind.SP);
 				mobMob.indexNumber = one.oneMobsManager.mobAsCount;
+				one.oneMobsManager.AddMob(mob.transform, MobsManager.ArrayKind.SP);
 				mobAsCount = one.oneMobsManager.mobAsCount;
 				if(mobMob.name == "Mob_Zombie" || mobMob.name == "Mob_ZombieFat") 
 				{

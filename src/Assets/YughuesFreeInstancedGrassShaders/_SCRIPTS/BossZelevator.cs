@@ -1106,13 +1106,13 @@ public class BossZelevator : MonoBehaviour {
 		}
 		
 		GameObject.Find("Events").transform.Find("Clear").GetComponent<EAP_Base1>().Do();
-		Destroy(gameObject);
 		for(float t = 0f; t < 1f; t += Time.deltaTime) {
 			Time.timeScale = 0.8f + (t * 0.2f);
 			yield return null;
 		}
 		Time.timeScale = 1f;
 		shrt.isOnStage = true;
+		Destroy(gameObject);
 	}
 	
 	Transform directionTool;

@@ -284,12 +284,11 @@ public partial class shooterRoot
 		if (best == null)
 			return;
 
-		if (nextLockOnIsLeft)
-			LockOnHand(1, best);
-		else
-			LockOnHand(2, best);
+		// a first lock (no hand holds one) goes to the left hand, whose target the guns charge a hold shot on (Gun)
+		bool isLeft = nextLockOnIsLeft || (apL.lockedTarget == null && apR.lockedTarget == null);
+		LockOnHand(isLeft ? 1 : 2, best);
 
-		nextLockOnIsLeft = !nextLockOnIsLeft;
+		nextLockOnIsLeft = !isLeft;
 	}
 
 	// part 1, 2 = left, right hand; the hand and the head aim at once, so the aim points keep the lock.
@@ -313,6 +312,10 @@ public partial class shooterRoot
 			GameObject effect0 = theOne.oneThis.effect_lockOn;
 			target.effect_lockOn = Instantiate(effect0, target.MyShotPoint(), effect0.transform.rotation) as GameObject;
 			target.effect_lockOn.transform.parent = target.transform;
+			// the hold-shot reticle on the lock-on mark (Effect_snipe) reads its target through SimpleFollow
+			SimpleFollow follow = target.effect_lockOn.GetComponent<SimpleFollow>();
+			if (follow != null)
+				follow.theTarget = target.transform;
 			target.effect_lockOn.SetActive(true);
 		}
 

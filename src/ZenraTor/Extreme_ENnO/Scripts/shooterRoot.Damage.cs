@@ -26,6 +26,9 @@ public partial class shooterRoot {
 			return false;
 		}
 
+		// the Beast's rush hurts by its level's damageA (BossAllParameter); BossBeast passes 0
+		if(hitType == 3 && BossBeast.oneThis != null) damage = BossBeast.oneThis.damageA;
+
 		float realDamage = ArmoredDamage(damage);
 		DamageHitPoint(damage);
 
@@ -255,6 +258,10 @@ public partial class shooterRoot {
 			moveSpeed = 0f;
 			yield return null;
 		}
+
+		// the throw hurts by the Beast's level's damageB (BossAllParameter)
+		if(BossBeast.oneThis != null) DamageByDebuff(BossBeast.oneThis.damageB);
+		if(isDead) yield break;
 
 		KnockUp(1f);
 		Vector3 direction = throwDirection_BoomUpByBeast;

@@ -108,6 +108,7 @@ public partial class shooterRoot {
 		PlayerPrefs.Save();
 
 		if(isLevelUp){
+			if(mySBPC != null) SetParameters();
 			if(LevelUpEffect != null){
 				LevelUpEffect.SetActive(false);
 				LevelUpEffect.SetActive(true);
@@ -290,6 +291,7 @@ public partial class shooterRoot {
 		}
 
 		SaveLoaded = true;
+		if(mySBPC != null) SetParameters();
 
 		if(OnlineService == 1 && Application.platform == RuntimePlatform.Android){
 			PlayGamesPlatform.Activate();

@@ -279,13 +279,14 @@ public partial class shooterRoot {
 			Quest.SetText(string.Empty, 0);
 	}
 
-	// The boss HP set of the play HUD with the boss name; callers fill "Top/SpriteFill" and "Top/Label_hitPoint".
+	// The boss HP set of the play HUD with the boss name; callers fill "Top/SpriteFill" and "Top/Label_hitPoint" (its UILabel,
+	// or for Leviathan its StringLabel).
 	public GameObject SetUISet_Boss(string bossName)
 	{
 		UISprite fill = HUDPart<UISprite>(panel__Play.transform, "UISet_Boss/Top/SpriteFill");
 		GameObject uiSet = fill.transform.parent.parent.gameObject;
 		fill.fillAmount = 1f;
-		HUDPart<UILabel>(uiSet.transform, "Top/Label_hitPoint");
+		HUDStringLabel(uiSet.transform, "Top/Label_hitPoint");
 		HUDPart<UILabel>(uiSet.transform, "Top/Label_name").text = bossName;
 		uiSet.SetActive(true);
 		Debug.Log("Boss HP: " + bossName);

@@ -51,6 +51,7 @@ public class JHMinaGlobalMng : MonoBehaviour {
 
         one = GameObject.Find("theOne").GetComponent<theOne>();
         m_pMap_Src      = m_pMap_Obj.GetComponent<JHMinaMap>();
+        m_pItem_Src     = m_pItem_Obj.GetComponent<JHItemMng>();
          
         m_pMap_Src.Enter();
 	}

@@ -6,16 +6,30 @@ using CodeStage.AntiCheat.ObscuredTypes;
 // linearly with the level. Each boss calls its setter in Start, then fills its hit points from hitPointMax.
 public static class BossAllParameter {
 
+	// BossTeemoVayne and its dated copy BossTeemoVayne_Back150418 both call this from Start, once their oneThis is set
 	public static void BossTeemoVayneSet (int level) {
 		BossTeemoVayne boss = BossTeemoVayne.oneThis;
-		boss.hitPointMax = 1000f + 500f * level;
-		boss.myGun.shootAccuracy = 0.5f + 0.005f * level;
-		boss.myGun.damageMin = 40f + 2f * level;
-		boss.myGun.damageRandom = 0f;
-		boss.damagePhaseBall = 70f + 8f * level;
-		boss.damageMushroomMine = 300f + 10f * level;
-		boss.evasionRate = 0.01f * level;
-		boss.BossExperiencePoint = 200 + 80 * level;
+		if (boss != null) {
+			boss.hitPointMax = 1000f + 500f * level;
+			boss.myGun.shootAccuracy = 0.5f + 0.005f * level;
+			boss.myGun.damageMin = 40f + 2f * level;
+			boss.myGun.damageRandom = 0f;
+			boss.damagePhaseBall = 70f + 8f * level;
+			boss.damageMushroomMine = 300f + 10f * level;
+			boss.evasionRate = 0.01f * level;
+			boss.BossExperiencePoint = 200 + 80 * level;
+		}
+		BossTeemoVayne_Back150418 copy = BossTeemoVayne_Back150418.oneThis;
+		if (copy != null) {
+			copy.hitPointMax = 1000f + 500f * level;
+			copy.myGun.shootAccuracy = 0.5f + 0.005f * level;
+			copy.myGun.damageMin = 40f + 2f * level;
+			copy.myGun.damageRandom = 0f;
+			copy.damagePhaseBall = 70f + 8f * level;
+			copy.damageMushroomMine = 300f + 10f * level;
+			copy.evasionRate = 0.01f * level;
+			copy.BossExperiencePoint = 200 + 80 * level;
+		}
 	}
 
 	public static void BossAzazelSet (int level) {
