@@ -458,29 +458,12 @@ public partial class shooterRoot
 			return;
 		timeDelayToSwapHand = Time.time + 1f;
 
-		ShootableObject lockedTarget = apL.lockedTarget;
-		apL.lockedTarget = apR.lockedTarget;
-		apR.lockedTarget = lockedTarget;
-
-		bool isLatching = apL.isLatching;
-		apL.isLatching = apR.isLatching;
-		apR.isLatching = isLatching;
-
-		Vector3 latchingPosition = apL.latchingPosition;
-		apL.latchingPosition = apR.latchingPosition;
-		apR.latchingPosition = latchingPosition;
-
-		Vector3 aimPosition = apL.aimPosition;
-		apL.aimPosition = apR.aimPosition;
-		apR.aimPosition = aimPosition;
-
-		Vector3 aimDirection = apL.aimDirection;
-		apL.aimDirection = apR.aimDirection;
-		apR.aimDirection = aimDirection;
-
-		Quaternion rotation = rapvL.transform.rotation;
-		rapvL.transform.rotation = rapvR.transform.rotation;
-		rapvR.transform.rotation = rotation;
+		(apL.lockedTarget, apR.lockedTarget) = (apR.lockedTarget, apL.lockedTarget);
+		(apL.isLatching, apR.isLatching) = (apR.isLatching, apL.isLatching);
+		(apL.latchingPosition, apR.latchingPosition) = (apR.latchingPosition, apL.latchingPosition);
+		(apL.aimPosition, apR.aimPosition) = (apR.aimPosition, apL.aimPosition);
+		(apL.aimDirection, apR.aimDirection) = (apR.aimDirection, apL.aimDirection);
+		(rapvL.transform.rotation, rapvR.transform.rotation) = (rapvR.transform.rotation, rapvL.transform.rotation);
 
 		UnlockAchievementById(Achievement.ChangeGripCode[0]);
 	}

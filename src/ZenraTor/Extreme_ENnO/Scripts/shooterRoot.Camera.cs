@@ -130,9 +130,7 @@ public partial class shooterRoot {
 
 	public IEnumerator RotateCameraPivotY(float angle, float duration)
 	{
-		RotatingCamera = true;
-		yield return StartCoroutine(TurnCameraPivot(angle, duration));
-		RotatingCamera = false;
+		return RotateCameraPivot2(angle, duration, false);
 	}
 
 	// turns by angle over duration, and back again over duration when isComeBack
