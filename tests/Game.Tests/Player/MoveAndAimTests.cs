@@ -86,14 +86,21 @@ public class shooterRootMoveTests : GameTest
 public class joystickCSTests : GameTest
 {
 	[Fact]
-	public void AFingerOnTheLeftStickWalksThePlayerThatWayAndLettingGoStopsHim()
+	public void AFingerOnEachStickWalksAndAimsThePlayerAtOnceAndLettingGoStopsHim()
 	{
 		PlayerKit.OnMobile(() =>
 		{
 			shooterRoot player = PlayerKit.Boot();
 			joystickCS stick = Make<joystickCS>("joyL");
+			Make<joystickCS>("joyR");
 			Engine.Step();
-			InputState.SetTouches(new Touch { fingerId = 0, position = new Vector2(250f, 143f), phase = TouchPhase.Began });
+			InputState.SetTouches(new Touch { fingerId = 0, position = new Vector2(250f, 143f), phase = TouchPhase.Began },
+				new Touch { fingerId = 1, position = new Vector2(1030f, 143f), phase = TouchPhase.Began });
+			Engine.Step();
+			Assert.DoesNotContain(Engine.log, l => l.Contains("Exception"));
+			Assert.Equal(0.79f, player.joyLposition.x, 2);
+			Assert.Equal(-0.79f, player.joyRposition.x, 2);
+			InputState.SetTouches(new Touch { fingerId = 0, position = new Vector2(250f, 143f), phase = TouchPhase.Stationary });
 			Engine.Run(1f);
 			Assert.Equal(0.79f, player.joyLposition.x, 2);
 			Assert.Equal(0f, player.joyLposition.y, 1);

@@ -32,7 +32,8 @@ public class ShootableObject : MonoBehaviour {
 		return gameObject;
 	}
 
-	// the player's hands let go of this target and its lock-on marks go away
+	// the player's hands let go of this target and its lock-on marks go away at the end of the frame
+	// (effect_lockOn is kept till then: the hold-shot reticle on the mark reads it in its Update)
 	public void LockOffMe () {
 		shooterRoot shrt = theOne.oneThis.oneShooterRoot;
 		if (shrt.apL.lockedTarget == this) shrt.apL.lockedTarget = null;
@@ -40,7 +41,6 @@ public class ShootableObject : MonoBehaviour {
 
 		if (effect_lockOn != null) Destroy(effect_lockOn);
 		if (effect_lockOnB != null) Destroy(effect_lockOnB);
-		effect_lockOn = null;
 		effect_lockOnB = null;
 	}
 }
