@@ -30,9 +30,14 @@ public class Mob_Golam_BigTests : GameTest
 		Assert.True(Engine.RunUntil(() => player.hitPoint < player.hitPointMax, 6f));
 		Assert.Equal("KnockDown", player.playingActionName);
 		Assert.NotNull(GameObject.Find("effect_giantBoom(Clone)"));
+		// shot dead as its next swing starts: the swing stops and dead stays dead
 		MobKit.PlayerGun.damageMin = 4000f;
+		Assert.True(Engine.RunUntil(() => giant.currentSolidAction == Mob.SolidAction.melee, 6f));
+		float hitPoint = player.hitPoint;
 		for (int shots = 0; shots < 100 && giant.currentSolidAction != Mob.SolidAction.dead; shots++) { MobKit.Shoot(giant); Engine.Step(); }
+		Engine.Run(1.5f);
 		Assert.Equal(Mob.SolidAction.dead, giant.currentSolidAction);
+		Assert.True(player.hitPoint >= hitPoint);
 		Assert.Equal(0f, giant.myHPUIFill.fillAmount);
 		Assert.Equal(2, (int)player.theLevel);
 		GameObject go = giant.gameObject;

@@ -32,9 +32,14 @@ public class Mob_Zombie_DBossTests : GameTest
 		Assert.Equal(1f, boss.myHPUIFill.fillAmount);
 		Assert.True(Engine.RunUntil(() => player.hitPoint < player.hitPointMax, 4f));
 		Assert.Equal("KnockDown", player.playingActionName);
-		MobKit.PlayerGun.damageMin = 1000f;
+		// its super armour refuses a finishing shot during the swing, which runs on to its end; the next shot kills
+		MobKit.PlayerGun.damageMin = 2000f;
+		Assert.True(Engine.RunUntil(() => boss.myAnimator.GetInteger("codeNumber") == 120 || boss.myAnimator.GetInteger("codeNumber") == 121, 4f));
+		MobKit.Shoot(boss);
+		Assert.False(boss.isDead);
 		Assert.True(Engine.RunUntil(() => boss.currentSolidAction == Mob.SolidAction.none, 2f));
-		for (int shots = 0; shots < 5 && !boss.isDead; shots++) { MobKit.Shoot(boss); Engine.Step(); }
+		MobKit.Shoot(boss);
+		Engine.Step();
 		Assert.True(boss.isDead);
 		Assert.Equal(0f, boss.myHPUIFill.fillAmount);
 		Assert.True(minion.isDead);

@@ -83,24 +83,21 @@ public class GunTests : GameTest
 	}
 
 	[Fact]
-	public void AHoldShotChargesOnTheLockedTargetWithoutFiringAndItsFullChargeHitsThreeTimesHarder()
+	public void AHoldShotChargesOnTheLockedMobWithoutFiringAndItsFullChargeHitsThreeTimesHarder()
 	{
 		shooterRoot player = PlayerKit.Boot();
-		ShootTestsMaster master = ShootKit.Master();
-		PlayerKit.Body("Target", ShootKit.Spot, master.gameObject);
+		foreach (Gun gun in new[] { player.mySBPC.myGun_L, player.mySBPC.myGun_R }) { gun.damageMin = 20f; gun.damageRandom = 0f; }
+		Mob_Alien alien = MobKit.Wake(MobKit.Make<Mob_Alien>(new Vector3(3f, 0f, 5f)));
 		InputState.SetKey(KeyCode.Tab, true);
 		Engine.Step();
 		InputState.SetKey(KeyCode.Tab, false);
 		InputState.SetMouseButton(1, true);
-		Engine.Run(0.6f);
-		int before = master.damages.Count;
-		Engine.Run(0.6f);
-		Assert.Equal(before, master.damages.Count);
+		Engine.Run(1.2f);
 		Assert.Equal(1f, player.holdShootRate);
+		Assert.Equal(100f, (float)alien.hitPoint);
 		InputState.SetMouseButton(1, false);
-		Engine.Run(0.5f);
-		Assert.InRange(master.damages[before], 210f, 390f);
-		Assert.InRange(master.damages[before + 1], 70f, 130f);
+		Engine.Run(0.2f);
+		Assert.InRange(100f - alien.hitPoint, 60f, 80f);
 		Assert.False(player.isHoldShootDamage);
 	}
 }
@@ -134,6 +131,12 @@ public class ShootableObjectTests : GameTest
 		Assert.Null(player.apL.lockedTarget);
 		Assert.True(mark == null && near.effect_lockOn == null);
 		Assert.Same(next, player.apR.lockedTarget);
+		mark = next.effect_lockOn;
+		InputState.SetMouseButton(1, true);
+		InputState.SetAxis("Joy1 Axis 4", 1f);
+		Engine.Run(0.5f);
+		Assert.DoesNotContain(Engine.log, l => l.Contains("Exception"));
+		Assert.True(player.apR.lockedTarget == null && mark == null && next.effect_lockOn == null);
 	}
 }
 

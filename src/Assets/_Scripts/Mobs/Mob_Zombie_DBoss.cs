@@ -1161,6 +1161,14 @@ public class Mob_Zombie_DBoss : Mob
         timeOf_lastWarning = Time.time;
         if (hitPoint <= 0)
         {
+            if (bSpuerArmor && myAnimator != null)
+            {
+                if (myAnimator.GetInteger("codeNumber") == 120 || myAnimator.GetInteger("codeNumber") == 121)
+                {
+                    return;
+                }
+            }
+
             StopCoroutine("Melee");
             StopCoroutine("SetSmell");
 
@@ -1176,14 +1184,6 @@ public class Mob_Zombie_DBoss : Mob
             }
             else 
             {
-                if (bSpuerArmor && myAnimator != null)
-                {
-                    if (myAnimator.GetInteger("codeNumber") == 120 || myAnimator.GetInteger("codeNumber") == 121)
-                    {
-                        return;
-                    }
-                }
-
                 if(myNavMeshAgent != null)
                 {
                     if (m_pBuff != null)

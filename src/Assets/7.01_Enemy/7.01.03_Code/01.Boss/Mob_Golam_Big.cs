@@ -895,6 +895,7 @@ public class Mob_Golam_Big : Mob
         
         myNavMeshAgent.Stop();
         StopCoroutine("Notilrus");
+        StopCoroutine("Melee");
         Die();
         
         myAnimator.SetInteger("codeNumber", 104);

@@ -572,6 +572,7 @@ public class Mob : MonoBehaviour
     }
 	private void HitByGun (Gun thisGun)
 	{
+		bool isFullHoldShoot = thisGun.IsFullHoldShoot();
 		float damage;
 	
 		if (isBulletProof(this))
@@ -583,7 +584,7 @@ public class Mob : MonoBehaviour
 			damage = thisGun.DamageValue() * 1f;
 		}
 
-		if (thisGun.IsFullHoldShoot())
+		if (isFullHoldShoot)
 		{
 			float distance = Vector3.Distance(myShootableObject.MyShotPoint(), thisGun.transform.position);
 			StartCoroutine(StartHitDelayed(damage, AttackType.bullet, thisGun.transform.position, (distance * 0.02f)));
