@@ -23,10 +23,13 @@ public class JHItemMng : MonoBehaviour
 
     public void Create(GameObject pSpawnObjPos, int nPrefabnum = 0)
     {
+        Create(pSpawnObjPos.transform, nPrefabnum);
     }
 
     public void Create(Transform pSpawnObjPos, int nPrefabnum = 0)
     {
+        GameObject pItem = Instantiate(m_pPrefabs[nPrefabnum], pSpawnObjPos.position, m_pPrefabs[nPrefabnum].transform.rotation) as GameObject;
+        pItem.SetActive(true);
     }
 
     public void Destroy()

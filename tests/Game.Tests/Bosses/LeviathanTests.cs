@@ -85,9 +85,9 @@ public class LeviathanTests : GameTest
 		return wp;
 	}
 
-	// the stage's part: the air walls, the way (a waypoint manager over waypoints at the given points), and Leviathan on it
-	// as the stage sets it going (shooterRoot.goLeviathan, Initialize: nothing in the game does it yet)
-	internal static Leviathan StartLeviathan(params Vector3[] points)
+	// the stage's part: the air walls, the way (a waypoint manager over waypoints at the given points), and Leviathan on it,
+	// which wakes as the level opens (it hides on its way until the stage's event shows it)
+	static Leviathan StageLeviathan(params Vector3[] points)
 	{
 		GameObject walls = Node("AirWalls", null, typeof(AirWallsControl));
 		Node("walls1", walls.transform).SetActive(false);
@@ -98,9 +98,15 @@ public class LeviathanTests : GameTest
 		way.AddComponent<Leviathan_waypoint_manager>();
 		way.SetActive(true);
 		Leviathan lev = MakeLeviathan();
-		Scene.Player.goLeviathan = lev.gameObject;
 		lev.gameObject.SetActive(true);
-		lev.Initialize();
+		return lev;
+	}
+
+	// ... then shown, as the stage's event shows it
+	internal static Leviathan StartLeviathan(params Vector3[] points)
+	{
+		Leviathan lev = StageLeviathan(points);
+		lev.gameObject.SetActive(true);
 		return lev;
 	}
 
@@ -153,6 +159,22 @@ public class LeviathanTests : GameTest
 	}
 
 	[Fact]
+	public void Stage1_3sEventShowsTheLeviathanAndItsWarningFishWaitingOnTheirWayAndTheFightBegins()
+	{
+		BossKit.Boot(1);
+		BossKit.Stage("Stage1-3", Vector3.zero);
+		Effect_glowSomethingBTests.Glow(Node("breakpoint", null, typeof(Leviathan_breakpoint)).GetComponent<Leviathan_breakpoint>());
+		Node("LightChaos", null, typeof(LightChaos));
+		Node("JHWayPoint", Node("Stage1-3", null).transform, typeof(JHWayPoint_Mng)).GetComponent<JHWayPoint_Mng>().enabled = false;
+		Leviathan lev = StageLeviathan(new Vector3(0f, 0f, 20f), new Vector3(0f, 0f, 10f));
+		LeviathanWarningFish fish = Node("LeviathanWarningFish", null, typeof(LeviathanWarningFish)).GetComponent<LeviathanWarningFish>();
+		Assert.False(lev.gameObject.activeSelf || fish.gameObject.activeSelf);
+		Assert.True(Engine.RunUntil(() => StageHelper.Logged("Quest: Quest 4 (EAP_Axis21)"), 30f));
+		Assert.True(lev.isStarted_BossPlay && fish.gameObject.activeSelf);
+		Assert.True(StageHelper.NoException());
+	}
+
+	[Fact]
 	public void AGrenadeInItsMouthHurtsItMostAndNothingHurtsItBeforeItsHealthBar()
 	{
 		shooterRoot player = BossKit.Boot(1);
@@ -190,7 +212,7 @@ public class LeviathanTests : GameTest
 		way.AddComponent<Leviathan_waypoint_manager>();
 		way.SetActive(true);
 		LeviathanWarningFish fish = Node("LeviathanWarningFish", null).AddComponent<LeviathanWarningFish>();
-		fish.Initialize();
+		fish.gameObject.SetActive(true);
 		Assert.Equal(new Vector3(-10f, 0f, 10f), fish.transform.position);
 		Assert.True(Engine.RunUntil(() => warn.audio.isPlaying, 1f));
 		Assert.False(crash.audio.isPlaying);

@@ -83,6 +83,7 @@ public static class MobKit
 		map.m_pSubStick = new GameObject[0];
 		mina.m_pMap_Obj = map.gameObject;
 		mina.m_pItem_Obj = Node("ItemMng", go.transform, typeof(JHItemMng));
+		mina.m_pItem_Obj.GetComponent<JHItemMng>().m_pPrefabs = new[] { Scene.One.gos[(int)theOne.GOCode.itemCaseC], Scene.One.gos[(int)theOne.GOCode.itemCaseD] };
 		mina.m_pEffects = new[] { Engine.CreatePrefab("effect_minaDeath0"), Engine.CreatePrefab("effect_minaDeath1") };
 		mina.audioClips = new[] { AudioClip.Create("minaDeath", 44100, 1, 44100, false) };
 		go.SetActive(true);

@@ -40,6 +40,7 @@ public class JHMobMngTests : GameTest
 		mng.m_fProgWaitTime = 2f;
 		JHItemMng items = MobKit.Node("ItemMng", arena.transform, typeof(JHItemMng)).GetComponent<JHItemMng>();
 		items.m_pBigGate_Obj = bigGate;
+		items.m_pPrefabs = new[] { Scene.One.gos[(int)theOne.GOCode.itemCaseC], Scene.One.gos[(int)theOne.GOCode.itemCaseD] };
 		global.m_pMobMng_Obj = mng.gameObject;
 		global.m_pItemMng_Obj = items.gameObject;
 		arena.SetActive(true);
@@ -72,6 +73,18 @@ public class JHMobMngTests : GameTest
 		Assert.Equal(1, player.AbyssLevel - abyssLevel);
 		Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<MobSpawnGate>().Length == 0, 8f));
 		Assert.DoesNotContain(Engine.log, l => l.Contains("Exception"));
+	}
+
+	[Fact]
+	public void WithoutABossTheBigGateDropsItemsWhereItStoodAsItCloses()
+	{
+		LevelKit.Boot();
+		Scene.StartStage("RandomElimination");
+		MakeArena();
+		Assert.True(Engine.RunUntil(() => LevelKit.Mobs().Length == 4, 10f));
+		Engine.Run(1f);
+		Scene.One.oneMobsManager.KillAll();
+		Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Transform>().Any(t => t.name.StartsWith("itemCase") && t.position == new Vector3(0f, 0f, -12f)), 20f));
 	}
 
 	[Fact]

@@ -4,8 +4,8 @@ using Xunit;
 
 public class Effect_glowSomethingBTests : GameTest
 {
-	// the glow on Axis21's monolith (the artifact), with its particles, voice and shock-wave prefab
-	static Effect_glowSomethingB Glow()
+	// the glow on Axis21's monolith (the artifact), with its particles, voice and shock-wave prefab (and the stage's breakpoint)
+	internal static Effect_glowSomethingB Glow(Leviathan_breakpoint breakpoint = null)
 	{
 		GameObject artifact = new GameObject("MonolithOfGreatEvil");
 		artifact.transform.position = new Vector3(3f, 0f, 3f);
@@ -16,6 +16,7 @@ public class Effect_glowSomethingBTests : GameTest
 		go.AddComponent<AudioSource>();
 		Effect_glowSomethingB glow = go.AddComponent<Effect_glowSomethingB>();
 		glow.artifactTransform = artifact.transform;
+		glow.breakpoint = breakpoint;
 		glow.audioClips = new[] { AudioClip.Create("boom", 44100, 1, 44100, false), AudioClip.Create("beat", 44100, 1, 44100, false) };
 		GameObject wave = Engine.CreatePrefab("shockWave");
 		wave.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive"));

@@ -83,6 +83,22 @@ public class EAP_HarborTests : GameTest
 		Assert.Equal(new Vector2(-11.5f, -11f), new Vector2(p.transform.position.x, p.transform.position.z));
 		Assert.False(p.isOnStage);
 	}
+
+	[Fact]
+	public void TheDashTutorialPlaysWhenPressingTowardFindsAMobInDashReach()
+	{
+		Open("Harbor1");
+		shooterRoot p = Scene.Player;
+		p.isAutoPlayVerySkipping = true;
+		EAP_Harbor tutorial = Event<EAP_Harbor>("DashTutorial", "Tutorial_DashAttack");
+		Assert.True(Engine.RunUntil(() => p.isOnStage && !p.isAutoPlaying, 15f));
+		ActionKit.StoppedZombie(p.transform.position + new Vector3(0f, 0f, 1.7f), 180f);
+		InputState.SetKey(KeyCode.W, true);
+		Engine.Step();
+		Engine.Step();
+		tutorial.Do();
+		Assert.True(Engine.RunUntil(() => Logged("Tutorial: Tutorial_DashAttack tutorial message (Tutorial 11)"), 3f));
+	}
 }
 
 public class EAP_Harbor2Tests : GameTest

@@ -70,6 +70,14 @@ public class Leviathan : MonoBehaviour {
 	bool isFragInMeing;
 	bool isDieing;
 	
+	// the level's Leviathan: the player holds it, and it waits hidden at the start of its way until the stage's event shows it
+	void Awake () {
+		one = theOne.oneThis;
+		one.oneShooterRoot.goLeviathan = gameObject;
+		Initialize();
+		gameObject.SetActive(false);
+	} //Awake
+	
 	void Start () {
 		myAnimator = charaModelTransform.GetComponent<Animator>();
 		upperCollider = myCollider.transform.Find("collider_upper_body").collider;

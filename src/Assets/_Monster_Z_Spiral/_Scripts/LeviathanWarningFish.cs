@@ -9,6 +9,14 @@ public class LeviathanWarningFish : MonoBehaviour
 	private float rotatingMultiplier;
 	public GameObject effect_warning;
 
+	// the level's warning fish: the player holds it, and it waits hidden on the Leviathan's way until the stage's event shows it
+	void Awake()
+	{
+		theOne.oneThis.oneShooterRoot.goLeviathanWarningFish = gameObject;
+		Initialize();
+		gameObject.SetActive(false);
+	}
+
 	public void Initialize()
     {
         myWPs = Leviathan_waypoint_manager.oneThis.theWPs;

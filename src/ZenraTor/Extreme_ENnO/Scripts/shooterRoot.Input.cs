@@ -51,6 +51,9 @@ public partial class shooterRoot {
 			isJoyStickPadding = joyRposition != Vector2.zero;
 		}
 
+		// the dash target: the mob that pressing toward it found last frame (Update's meleeMob), which a kick dashes at
+		DashTarget = meleeMob != null ? meleeMob.transform : null;
+
 		// KeyEvent: the action key of this frame, 1 tumble, 2 sneak, 3 pick, 4 kick, 5 lock-on
 		KeyEvent = 0;
 		bool isActable = isInputable && !isDead && pauseMenuState < 0;
