@@ -34,7 +34,7 @@ public static class Scene
 	};
 
 	// Layers (Unity's built-in ones below 8): what the masks below are made of.
-	public static class Layer { public const int Default = 0, Player = 8, Shootable = 9, Mob = 10, Ground = 11, Wall = 20, AirWall = 21; }
+	public static class Layer { public const int Default = 0, IgnoreRaycast = 2, Player = 8, Shootable = 9, Mob = 10, Ground = 11, Wall = 20, AirWall = 21; }
 
 	public static theOne One { get { return theOne.oneThis; } }
 	public static shooterRoot Player { get { return theOne.oneThis != null ? theOne.oneThis.oneShooterRoot : null; } }
@@ -109,6 +109,9 @@ public static class Scene
 	{
 		LayerMask.SetLayerName(Layer.Player, "Player"); LayerMask.SetLayerName(Layer.Shootable, "ShootableObject"); LayerMask.SetLayerName(Layer.Mob, "Mob");
 		LayerMask.SetLayerName(Layer.Ground, "Ground"); LayerMask.SetLayerName(Layer.Wall, "Wall"); LayerMask.SetLayerName(Layer.AirWall, "AirWall");
+		// the bodies' bones (kept together by their joints) and the grenades (thrown from inside the player) meet neither each
+		// other nor the player's controller
+		Physics.IgnoreLayerCollision(Layer.IgnoreRaycast, Layer.IgnoreRaycast); Physics.IgnoreLayerCollision(Layer.IgnoreRaycast, Layer.Player);
 
 		UIRoot uiRoot = BuildUI();
 		GameObject oneGo = Inactive("theOne", null);
@@ -176,7 +179,7 @@ public static class Scene
 		playerGo.layer = Layer.Player;
 		CharacterController charaCon = playerGo.AddComponent<CharacterController>();
 		charaCon.center = new Vector3(0f, 1f, 0f);
-		charaCon.radius = 0.4f;
+		charaCon.radius = 0.3f;	// inside the 0.4 m at which a wall ahead starts wall mode
 		shooterRoot shrt = playerGo.AddComponent<shooterRoot>();
 		one.oneShooterRoot = shrt;
 		shrt.one = one;
@@ -198,6 +201,8 @@ public static class Scene
 		shrt.testBGUIStyle = new GUIStyle();
 		shrt.material_distortion = new Material(Shader.Find("FX/Glass/Stained BumpDistort")) { name = "distortion" };
 		shrt.grenade_ob1 = Prefab("grenade_ob1", typeof(Rigidbody), typeof(SphereCollider), typeof(Grenade));
+		shrt.grenade_ob1.layer = Layer.IgnoreRaycast;
+		shrt.grenade_ob1.GetComponent<SphereCollider>().radius = 0.01f;	// small against its landing check's reach (a step of its flight)
 		shrt.grenade_ob1.GetComponent<Grenade>().effect0 = ExplosionPrefab(Prefab("effect_explosion"));
 		shrt.droneBomb_ob0 = Prefab("droneBomb_ob0");
 		shrt.theSBPCs = one.theSBPCs = new[] { BodyPrefab() };	// the bots' bodies too
@@ -317,8 +322,9 @@ public static class Scene
 		armR.transform.localPosition = new Vector3(0.3f, 0.2f, 0.2f);
 		sbpc.myGun_L = GunIn(armL.transform, "Gun_L");
 		sbpc.myGun_R = GunIn(armR.transform, "Gun_R");
-		foreach (Rigidbody bone in body.GetComponentsInChildren<Rigidbody>()) bone.isKinematic = true;
 		foreach (Transform t in body.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = Layer.Player;
+		// the bones' colliders: they hold the dead body on the ground, out of the way of the guns' and sights' rays
+		foreach (Rigidbody bone in body.GetComponentsInChildren<Rigidbody>()) { bone.isKinematic = true; bone.gameObject.layer = Layer.IgnoreRaycast; bone.gameObject.AddComponent<SphereCollider>().radius = 0.12f; }
 		return body;
 	}
 

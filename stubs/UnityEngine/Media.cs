@@ -266,6 +266,7 @@ namespace UnityEngine
 		[NonSerialized] readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 		[NonSerialized] string stateName;
 		[NonSerialized] float stateTime;
+		[NonSerialized] Dictionary<Transform, KeyValuePair<Vector3, Quaternion>> pose;
 
 		public float speed { get; set; } = 1f;
 		public bool applyRootMotion { get; set; }
@@ -322,6 +323,25 @@ namespace UnityEngine
 		internal override void EngineUpdate()
 		{
 			if (enabledValue && stateName != null) stateTime += Time.deltaTime * speed;
+		}
+
+		// Bound when it first comes into the scene active: the pose of the bones under it (their local places then), which it
+		// gives them again every frame while enabled, after the scripts' Update as Unity's animation step does; physics moves
+		// the bones of non-kinematic bodies.
+		internal override void OnAttachedToScene()
+		{
+			if (pose != null || !gameObject.activeInHierarchy) return;
+			pose = new Dictionary<Transform, KeyValuePair<Vector3, Quaternion>>();
+			foreach (Transform bone in transform.SelfAndDescendants()) if (bone != transform) pose[bone] = new KeyValuePair<Vector3, Quaternion>(bone.localPosition, bone.localRotation);
+		}
+		internal void Pose()
+		{
+			if (!enabledValue) return;
+			foreach (var bone in pose)
+			{
+				Rigidbody body = bone.Key.GetComponent<Rigidbody>();
+				if (body == null || body.isKinematic) { bone.Key.localPosition = bone.Value.Key; bone.Key.localRotation = bone.Value.Value; }
+			}
 		}
 	}
 }

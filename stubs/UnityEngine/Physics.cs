@@ -549,6 +549,7 @@ namespace UnityEngine
 
 		static void Send(Pair p, string phase)
 		{
+			if (!p.a.live || !p.b.live) return;	// switched off or deactivated by an earlier message of this step
 			if (p.trigger) { SendTo(p.a, "OnTrigger" + phase, p.b); SendTo(p.b, "OnTrigger" + phase, p.a); return; }
 			SendTo(p.a, "OnCollision" + phase, MakeCollision(p.a, p.b, p.point, p.normal));
 			SendTo(p.b, "OnCollision" + phase, MakeCollision(p.b, p.a, p.point, -p.normal));

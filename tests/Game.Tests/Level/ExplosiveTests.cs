@@ -25,7 +25,7 @@ public class GrenadeTests : GameTest
 		Mob there = LevelKit.Zombie(new Vector3(6f, 0f, 1f)), away = LevelKit.Zombie(new Vector3(-6f, 0f, 0f));
 		Engine.Run(0.5f);
 		float thrown = Time.time;
-		Grenade grenade = Throw(new Vector3(6f, 0.5f, 0f));
+		Grenade grenade = Throw(new Vector3(6f, 0f, 0f));
 		Assert.True(Engine.RunUntil(() => grenade == null, 3.5f));
 		Assert.InRange(Time.time - thrown, 1.9f, 2.4f);
 		Assert.True(there.isDead);
@@ -37,14 +37,14 @@ public class GrenadeTests : GameTest
 	{
 		LevelKit.Boot();
 		GameObject wall = new GameObject("Wall");
-		wall.transform.position = new Vector3(3f, 2f, 0f);
+		wall.transform.position = new Vector3(2f, 2f, 0f);
 		wall.AddComponent<BoxCollider>().size = new Vector3(0.5f, 4f, 6f);
 		Mob there = LevelKit.Zombie(new Vector3(6f, 0f, 1f));
 		Engine.Run(0.5f);
 		Grenade grenade = Throw(new Vector3(6f, 0.5f, 0f));
 		Engine.Run(2.9f);
 		Assert.True(grenade != null);
-		Assert.True(grenade.transform.position.x < 3f);
+		Assert.True(grenade.transform.position.x < 2f);
 		Assert.True(Engine.RunUntil(() => grenade == null, 0.3f));
 		Assert.False(there.isDead);
 	}

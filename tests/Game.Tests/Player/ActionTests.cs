@@ -90,6 +90,18 @@ public class shooterRootActionTests : GameTest
 	}
 
 	[Fact]
+	public void WalkingIntoAWallStopsThePlayerAtItInWallMode()
+	{
+		shooterRoot player = PlayerKit.Boot();
+		ProjectileKit.Wall(new Vector3(2f, 0f, 0f));
+		InputState.SetKey(KeyCode.D, true);
+		Engine.Run(1f);
+		Assert.True(player.isWallMode);
+		Assert.Equal(1.2f, player.transform.position.x, 1);
+		Assert.Equal(1.75f, (float)player.moveSpeed, 2);
+	}
+
+	[Fact]
 	public void SneakingHalvesTheStepsAndTheirNoiseEndsWhenTheGunsAimAndThenCoolsDown()
 	{
 		shooterRoot player = PlayerKit.Boot();

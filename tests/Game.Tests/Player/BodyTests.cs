@@ -71,7 +71,7 @@ public class BodyTests : GameTest
 	}
 
 	[Fact]
-	public void TheRagdollTakesTheChildBonesFallsAsACorpseAndFreezesAsAMonster()
+	public void TheRagdollTakesTheChildBonesFallsAsACorpseAndIsPosedAgainAsAMonster()
 	{
 		var model = new GameObject("Model");
 		model.SetActive(false);
@@ -88,9 +88,8 @@ public class BodyTests : GameTest
 		Engine.Run(0.5f);
 		Assert.True(bone.transform.position.y < -1f);
 		ragdoll.MakeMonster();
-		float y = bone.transform.position.y;
-		Engine.Run(0.5f);
-		Assert.Equal(y, bone.transform.position.y);
+		Engine.Step();
+		Assert.Equal(Vector3.zero, bone.transform.position);
 		Assert.True(animator.enabled && bone.isKinematic);
 	}
 

@@ -171,6 +171,22 @@ public class DamageTests : GameTest
 	}
 
 	[Fact]
+	public void TheBodyDiesOnTheGroundAndAfterAContinueStandsWithThePlayerAndTheCameraRoot()
+	{
+		shooterRoot player = PlayerKit.Boot();
+		Transform chest = player.mySBPC.chestBoneTransform, root = GameObject.Find("CameraRoot").transform;
+		player.StartHit(player.transform.position + Vector3.forward, 1, 0f, 5000f);
+		Engine.Run(3.5f);
+		Assert.True(player.panel_GameOverMenu.gameObject.activeSelf);
+		Assert.InRange(chest.position.y, 0f, 1f);
+		Assert.True(Vector3.Distance(chest.position, root.position) < 0.1f);
+		player.GameOverContinue();
+		Engine.Run(2f);
+		Assert.Equal(player.transform.position + Vector3.up * 1.3f, chest.position);
+		Assert.True(Vector3.Distance(chest.position, root.position) < 0.05f);
+	}
+
+	[Fact]
 	public void DespairEndsTheMissionWithNoContinueAndTheTitleGivesItBack()
 	{
 		shooterRoot player = PlayerKit.Boot();

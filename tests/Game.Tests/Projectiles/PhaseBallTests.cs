@@ -24,7 +24,7 @@ public class PhaseBallTests : GameTest
 		ball.gameObject.SetActive(true);
 		Assert.True(Engine.RunUntil(() => ball == null, 2f));
 		Assert.Equal(60f, ProjectileKit.Damage, 1);
-		Assert.InRange(GameObject.Find("effect_explosion(Clone)").transform.position.x, -1f, -0.6f);
+		Assert.InRange(GameObject.Find("effect_explosion(Clone)").transform.position.x, -0.9f, -0.5f);
 	}
 
 	[Fact]

@@ -85,7 +85,7 @@ public class ProjectileHitTests : GameTest
 		Assert.True(Engine.RunUntil(() => shot == null, 1f));
 		Assert.Equal(80f, ProjectileKit.Damage, 1);
 		Assert.Equal(1, player.HitExplosion);
-		Assert.Equal(-0.4f, GameObject.Find("effect_explosion(Clone)").transform.position.x, 1);
+		Assert.Equal(-0.3f, GameObject.Find("effect_explosion(Clone)").transform.position.x, 1);
 	}
 
 	[Fact]

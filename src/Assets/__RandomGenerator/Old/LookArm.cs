@@ -26,10 +26,13 @@ public abstract class LookArm : MonoBehaviour {
 	protected void LateUpdate () {
 		if (mySBPC != null && mySBPC == shrt.mySBPC) target = PlayerAimPoint(shrt).aimPosition;
 
+		// the turn moves a gun held off the bone's pivot: a few turns bring it onto the target within the frame
 		Transform aim = myGun != null ? myGun.transform : transform;
-		Vector3 direction = target - aim.position;
-		if (direction == Vector3.zero) return;
+		for (int i = 0; i < 4; i++) {
+			Vector3 direction = target - aim.position;
+			if (direction == Vector3.zero) return;
 
-		transform.rotation = Quaternion.FromToRotation(aim.forward, direction) * transform.rotation;
+			transform.rotation = Quaternion.FromToRotation(aim.forward, direction) * transform.rotation;
+		}
 	}
 }
