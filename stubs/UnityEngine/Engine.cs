@@ -76,7 +76,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.CallIfExists(mb, "Update");
 			RunInvokes();
 			ResumeCoroutines(0);
-			foreach (GameObject go in SceneObjects()) if (go.activeInHierarchy) foreach (Animator a in go.components.OfType<Animator>().ToArray()) a.Pose();
+			foreach (GameObject go in SceneObjects()) if (go.activeInHierarchy) foreach (Animator a in go.components.OfType<Animator>()) a.Pose();
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.CallIfExists(mb, "LateUpdate");
 			foreach (MonoBehaviour mb in Live()) if (mb.started) Messages.CallIfExists(mb, "OnGUI");
 			ResumeCoroutines(3);

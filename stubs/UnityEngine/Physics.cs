@@ -541,7 +541,7 @@ namespace UnityEngine
 			{
 				Pair old = kv.Value;
 				if (now.TryGetValue(kv.Key, out Pair cur) && cur.trigger == old.trigger) continue;
-				if (old.a.live && old.b.live) Send(old, "Exit");   // a destroyed or disabled member: dropped without Exit
+				Send(old, "Exit");   // a destroyed or disabled member: dropped without Exit (Send)
 			}
 			foreach (var kv in now)
 				Send(kv.Value, before.TryGetValue(kv.Key, out Pair old) && old.trigger == kv.Value.trigger ? "Stay" : "Enter");
@@ -549,7 +549,7 @@ namespace UnityEngine
 
 		static void Send(Pair p, string phase)
 		{
-			if (!p.a.live || !p.b.live) return;	// switched off or deactivated by an earlier message of this step
+			if (!p.a.live || !p.b.live) return;	// destroyed, switched off or deactivated, also by an earlier message of this step
 			if (p.trigger) { SendTo(p.a, "OnTrigger" + phase, p.b); SendTo(p.b, "OnTrigger" + phase, p.a); return; }
 			SendTo(p.a, "OnCollision" + phase, MakeCollision(p.a, p.b, p.point, p.normal));
 			SendTo(p.b, "OnCollision" + phase, MakeCollision(p.b, p.a, p.point, -p.normal));
