@@ -35,4 +35,21 @@ public class Mob_Watcher_BigTests : GameTest
 		Assert.True(Engine.RunUntil(() => go == null, 8f));
 		Assert.Empty(MobKit.Faults());
 	}
+
+	[Fact]
+	public void KilledWhileGazingItsLaserGoesOut()
+	{
+		MobKit.Boot(true);
+		MobKit.MinaStage();
+		Mob_Watcher_Big eye = MobKit.Wake(MakeEye(new Vector3(0f, 0f, 6f)));
+		Engine.Step();
+		eye.hitPoint = eye.hitPointMax * 0.5f;
+		LineRenderer laser = eye.transform.Find("Microwave").GetComponent<LineRenderer>();
+		laser.enabled = false;
+		Assert.True(Engine.RunUntil(() => laser.enabled, 30f));
+		MobKit.PlayerGun.damageMin = 2500f;
+		MobKit.ShootUntilDead(eye);
+		Engine.Run(0.5f);
+		Assert.False(laser.enabled);
+	}
 }

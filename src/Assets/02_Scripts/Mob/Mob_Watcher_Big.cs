@@ -872,6 +872,7 @@ public class Mob_Watcher_Big : Mob
 		StopCoroutine ("Dash");
 		StopCoroutine ("PettonGaze");
 		StopCoroutine ("Cor_ShotBullet");
+		isGazeing = false;
 
 		Die();
 
@@ -886,6 +887,7 @@ public class Mob_Watcher_Big : Mob
 				pPos.y = Mathf.SmoothStep(pPos.y, 1f , 0.2f );
 			}
 			myCharaModelTransform.transform.position      = pPos;
+			yield return null;
 		}
 		
 		if (audioClip != null) 
