@@ -15,12 +15,15 @@ public class Mob_Scythe : Mob
 
     private bool m_bDash;
 
+    private float m_fLastThinkTime;
+
     protected override void Start()
     {
         // 파라메터
         base.Start();
 
         myMobType = MobType.scythe;
+        m_fLastThinkTime = Time.time;
         myNavMeshAgent.updateRotation = false;
         myNavMeshAgent.autoTraverseOffMeshLink = false;
         preciseTimeToTurnSight = Random.Range(2.1f, 5.1f);
@@ -87,8 +90,11 @@ public class Mob_Scythe : Mob
                     Collider getCol = CheckMelee();
                     if (getCol != null)
                     {
-                        StartCoroutine(Melee(getCol));
                         if (getCol.GetComponent<shooterRoot>() != null && !one.oneShooterRoot.isDead)
+                        {
+                            StartCoroutine(Melee(getCol));
+                        }
+                        else
                         {
                             StartCoroutine(Melee(getCol));
                         }
@@ -131,7 +137,8 @@ public class Mob_Scythe : Mob
             MobAIUpdate();
 
 
-            m_fCurrDashTime += Time.deltaTime;
+            m_fCurrDashTime += Time.time - m_fLastThinkTime;
+            m_fLastThinkTime = Time.time;
 
             if (!m_bDash)
             {
