@@ -300,11 +300,12 @@ public class BossAzazelStone : MonoBehaviour
         float distance = 100;
         bool effectIsDone = false;
         renderer.material = transparentMaterial;
+        float sinkSpeed = moveSpeed > 0 ? moveSpeed : 1;
         Color thisColor = renderer.material.color;
         myAudio.PlayOneShot(AudioClips[3]);
         while (distance > 1)
         {
-            transform.position = Vector3.MoveTowards(transform.position, toPosition, moveSpeed * Time.deltaTime);
+            transform.position = Vector3.MoveTowards(transform.position, toPosition, sinkSpeed * Time.deltaTime);
             if (!effectIsDone)
             {
                 if (transform.position.y < 1)
