@@ -71,4 +71,7 @@ public class CameraTilt : MonoBehaviour {
 		yield return new WaitForSeconds(1.0f);
 		isReset = false;
 	}
+	void OnDisable(){
+		isReset = false;
+	}
 }

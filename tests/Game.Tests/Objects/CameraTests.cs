@@ -32,6 +32,19 @@ public class CameraTiltTests : GameTest
 		Engine.Run(1.5f);
 		Assert.Equal(0f, Mathf.DeltaAngle(0f, tilt.transform.GetChild(0).localEulerAngles.y), 0);
 	}
+
+	[Fact]
+	public void SwitchingThePivotOffDuringAResetDoesNotHoldTheTiltAtZeroForGood()
+	{
+		CameraTilt tilt = MakeTilt();
+		tilt.StartResetASecond();
+		Engine.Run(0.5f);
+		tilt.gameObject.SetActive(false);
+		tilt.gameObject.SetActive(true);
+		InputState.acceleration = new Vector3(0.2f, 0f, 0f);
+		Engine.Run(1f);
+		Assert.Equal(10f, Mathf.DeltaAngle(0f, tilt.transform.GetChild(0).localEulerAngles.y), 0);
+	}
 }
 
 public class CameraZoomInTests : GameTest
