@@ -72,8 +72,8 @@ public class Scouter : MonoBehaviour
 		
 		if (scoutTouchFingerId != -1)
 		{
-			Touch touch = Input.GetTouch(scoutTouchFingerId);
-			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+			Touch touch;
+			if (!TryGetTouchByFingerId(scoutTouchFingerId, out touch) || touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
 				scoutTouchFingerId = -1;
 				gameObject.SetActive (false);
@@ -110,6 +110,21 @@ public class Scouter : MonoBehaviour
 		}
 	}
 	
+	
+	private bool TryGetTouchByFingerId(int fingerId, out Touch result)
+	{
+		for (int i = 0; i < Input.touchCount; i++)
+		{
+			Touch t = Input.GetTouch(i);
+			if (t.fingerId == fingerId)
+			{
+				result = t;
+				return true;
+			}
+		}
+		result = default(Touch);
+		return false;
+	}
 	
 	public bool Activate (Vector2 screenPoint, Vector3 position)
 	{
