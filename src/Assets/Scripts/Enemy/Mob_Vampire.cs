@@ -13,6 +13,7 @@ public class Mob_Vampire : Mob
 
 
 private float m_fCurrDashTime;
+private float m_fLastDashCheckTime;
 private float m_fDashSpeed;
 private bool m_bDash;
 //=========================================================
@@ -26,6 +27,7 @@ protected override void Start ()
 	base.Start ();
 	
 	myMobType = MobType.vampire;
+	m_fLastDashCheckTime = Time.time;
 	
 	myNavMeshAgent.updateRotation = false;
 	myNavMeshAgent.autoTraverseOffMeshLink = false;
@@ -84,11 +86,12 @@ void Update () {
 			}
 			Collider rayColTarget = CheckMelee();
 			if( rayColTarget != null) {		// melee
-				StartCoroutine("Melee", rayColTarget);
 				if(rayColTarget.GetComponent<shooterRoot> ()) {
 					if(one.oneShooterRoot.isDead == false) {
 						StartCoroutine("Melee", rayColTarget);
 					}
+				} else {
+					StartCoroutine("Melee", rayColTarget);
 				}
 			}
 		}
@@ -139,7 +142,8 @@ void Update () {
 			MobAIUpdate();
 
 			//------------------------------------------------------------		
-			m_fCurrDashTime += Time.deltaTime;
+			m_fCurrDashTime += Time.time - m_fLastDashCheckTime;
+			m_fLastDashCheckTime = Time.time;
 
 			if( !m_bDash ) {
 				if( m_fCurrDashTime > m_fAgoDashTime  ) {
