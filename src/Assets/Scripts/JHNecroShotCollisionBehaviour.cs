@@ -172,7 +172,7 @@ public class JHNecroShotCollisionBehaviour : MonoBehaviour
 			theOne.oneThis.oneShooterRoot.StartHit(transform.position, 1, 0f, (float)m_pWather.GetComponent<Mob>().damageMin);
 			theOne.oneThis.oneShooterRoot.StartDebuff2();
 			
-			StartCoroutine(BoomDestroy());
+			return;
 		}
 		
 		Vector3 heading = tTarget.position + Vector3.zero - t.position;

@@ -58,7 +58,7 @@ public class Mob_Necro_DBossTests : GameTest
 		Assert.Equal(200f, (float)player.hitPointMax - (float)player.hitPoint);
 		Assert.True(player.isDebuffed);
 		Engine.Run(0.1f);
-		Assert.Null(shot.transform.Find("Core"));	// on the player the core goes at once, with no burst
+		Assert.Null(shot.transform.Find("Core"));	// on the player the core bursts and goes at once
 		Assert.True(Engine.RunUntil(() => shot == null, 4f));
 
 		MobKit.ShootUntilDead(m, 200);
