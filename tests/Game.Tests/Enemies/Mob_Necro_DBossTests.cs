@@ -66,6 +66,23 @@ public class Mob_Necro_DBossTests : GameTest
 		GameObject go = m.gameObject;
 		Assert.True(Engine.RunUntil(() => go == null, 11f));
 	}
+
+	[Fact]
+	public void KilledInItsDashToAGateItRaisesNoMobs()
+	{
+		shooterRoot player = MobKit.Boot();
+		JHDungeonBossMng boss = NecroSet(new Vector3(0f, 0f, 12f));
+		foreach (float x in new[] { -8f, 8f }) MobKit.Node("Gate", boss.m_pGateRoot.transform, typeof(MobSpawnGate)).transform.position = new Vector3(x, 0f, 12f);
+		Engine.Run(4.1f);
+		Mob_Necro_DBoss m = (Mob_Necro_DBoss)boss.m_pMob_Src;
+		m.m_pSown = Engine.CreatePrefab("NecroSown");
+		m.m_pSpwanMob = LevelKit.ZombiePrefab();
+		player.SetMyTransform(new Vector3(0f, 0f, 6.5f), 0f);
+		Assert.True(Engine.RunUntil(() => !m.myNavMeshAgent.enabled, 30f));
+		m.StartHit(m.hitPoint, Mob.AttackType.bullet, player.transform.position);
+		Engine.Run(6f);
+		Assert.Empty(Object.FindObjectsOfType<Mob_Zombie>());
+	}
 }
 
 public class JHNecroShotCollisionBehaviourTests : GameTest

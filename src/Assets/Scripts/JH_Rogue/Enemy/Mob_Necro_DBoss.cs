@@ -152,7 +152,7 @@ public class Mob_Necro_DBoss : Mob {
 
 		float	diss	= 100f;
 
-		if (m_pDieTarget == null && m_pDieTarget.GetComponent<Mob> ().currentSolidAction != Mob.SolidAction.dead) {
+		if (m_pDieTarget == null || m_pDieTarget.GetComponent<Mob> ().currentSolidAction != Mob.SolidAction.dead) {
 			m_pDieTarget = null;
 			m_bDieSpawn = false;
 			yield break;
@@ -166,7 +166,7 @@ public class Mob_Necro_DBoss : Mob {
 		myAnimator.SetInteger ("codeNumber", 121);
 		yield return new WaitForSeconds (1.6f);
 
-		if (m_pDieTarget == null && m_pDieTarget.GetComponent<Mob> ().currentSolidAction != Mob.SolidAction.dead) {
+		if (m_pDieTarget == null || m_pDieTarget.GetComponent<Mob> ().currentSolidAction != Mob.SolidAction.dead) {
 			m_pDieTarget = null;
 			m_bDieSpawn = false;
 			yield break;
@@ -1054,6 +1054,7 @@ public class Mob_Necro_DBoss : Mob {
 			StopCoroutine("Cor_DieMob");
 			StopCoroutine("Cor_ShortMelee");
 			StopCoroutine("Clocking");
+			StopCoroutine("Cor_Teleport2");
 
 			if (myNavMeshAgent != null) {
 				switch (attackType) {
