@@ -69,6 +69,7 @@ public class MobsManager : MonoBehaviour
 				
 				mobAs[mobAsCount] = mob;
 				mobAsCount++;
+				while(mobAsCount < mobAs.Length && mobAs[mobAsCount] != null) mobAsCount++;
 			
 				break;
 		}
@@ -119,7 +120,7 @@ public class MobsManager : MonoBehaviour
 	public int CountLiveMobs()
 	{
 		int countLiveMobs = 0;
-		for(int i = 0; i < mobAsCount; i++)
+		for(int i = 0; i < mobAs.Length; i++)
 		{
 			if(mobAs[i] != null)
 			{

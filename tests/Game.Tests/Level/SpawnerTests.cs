@@ -41,6 +41,22 @@ public class MobsManagerTests : GameTest
 	}
 
 	[Fact]
+	public void AfterAFullRegistryFreesASlotAddMobTakesOnlyFreeSlotsAndAllLiveMobsCount()
+	{
+		LevelKit.Boot();
+		MobsManager mobs = Scene.One.oneMobsManager;
+		mobs.mobAs = new Transform[3];
+		Transform[] t = Enumerable.Range(0, 6).Select(i => new GameObject("m" + i).transform).ToArray();
+		for (int i = 0; i < 3; i++) mobs.AddMob(t[i], 1);
+		mobs.DeleteMob(0, 1);
+		mobs.AddMob(t[3], 1);	// full: refused, the count goes back to the freed slot
+		Assert.Equal(2, mobs.CountLiveMobs());
+		mobs.AddMob(t[4], 1);
+		mobs.AddMob(t[5], 1);	// full again: refused
+		Assert.Equal(new[] { t[4], t[1], t[2] }, mobs.mobAs);
+	}
+
+	[Fact]
 	public void PeaceOnlyWhileNoMobNearbyFights()
 	{
 		shooterRoot player = LevelKit.Boot();
