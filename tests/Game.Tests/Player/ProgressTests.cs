@@ -91,7 +91,7 @@ public class ProgressTests : GameTest
 		Assert.Equal(300f + 1015f / 2, (float)player.hitPoint);
 		Assert.Equal("Health Kit +507", player.panel__Public.transform.Find("PopUpMessage").GetComponent<UILabel>().text);
 		Assert.Equal("player9", player.myAudio_effect.oneShots.Last().Key.name);
-		Assert.True(spawn == null && item != null);
+		Assert.True(spawn == null && item == null);
 	}
 
 	[Fact]

@@ -40,7 +40,7 @@ public class ItemSpawn : MonoBehaviour {
     {
         theOne.oneThis.oneShooterRoot.GetItem(itemCode);
 
-        Destroy(this);
+        Destroy(gameObject);
 
     }
 }
