@@ -11,7 +11,7 @@ public class Mob_Alien_Big : Mob {
 	//-------------------------------
 	private	bool		m_bJumpMelee;
 	private float		m_fJumpMeleeCurrTime;
-	private float		m_fJumpMeleeAgoTime;
+	private float		m_fJumpMeleeAgoTime = 10f;
 	//-------------------------------
 	
 	private bool					m_bJumpState;
@@ -114,6 +114,7 @@ public class Mob_Alien_Big : Mob {
 			m_fJumpMeleeCurrTime +=	Time.deltaTime;
 			if( m_fJumpMeleeCurrTime > m_fJumpMeleeAgoTime ){
 				m_fJumpMeleeCurrTime = 0f;
+				m_bJumpMelee = true;
 			}
 		}		
 		//------------------------------------
