@@ -238,7 +238,7 @@ public class EAP_Up1 : ExternalAutoPlay {
 		
 		for(float f=0;f<0.4f;){
 			ZoomCamera1.transform.rotation=Quaternion.RotateTowards(ZoomCamera1.transform.rotation,
-				Quaternion.LookRotation(DKhead),200*Time.deltaTime);
+				Quaternion.LookRotation(DKhead-ZoomCamera1.transform.position),200*Time.deltaTime);
 			yield return null;
 			f+=Time.deltaTime;
 		}
