@@ -6,6 +6,9 @@ public class Light_Nuke : MonoBehaviour {
 
 	float flashIntensity = 8.0f;
 	float fadeTime = 3.0f;
+	float baseIntensity;
+	Color baseColor;
+	bool nuking = false;
 
 	public void DoNuke () {
 		StopCoroutine("Nuke");
@@ -16,8 +19,11 @@ public class Light_Nuke : MonoBehaviour {
 		Light myLight = light;
 		if(myLight == null) yield break;
 
-		float baseIntensity = myLight.intensity;
-		Color baseColor = myLight.color;
+		if(!nuking){
+			baseIntensity = myLight.intensity;
+			baseColor = myLight.color;
+			nuking = true;
+		}
 
 		myLight.intensity = flashIntensity;
 		myLight.color = Color.white;
@@ -32,5 +38,6 @@ public class Light_Nuke : MonoBehaviour {
 		}
 		myLight.intensity = baseIntensity;
 		myLight.color = baseColor;
+		nuking = false;
 	}
 }
