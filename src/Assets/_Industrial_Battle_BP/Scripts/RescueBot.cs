@@ -133,6 +133,7 @@ public class RescueBot : MonoBehaviour {
 
 		if (isMet) shrt.rescueCount--;
 		SetHPUI();
+		if (!isMet) return;
 
 		foreach (RescueBot bot in FindObjectsOfType<RescueBot>()) {
 			if (bot.isMet && !bot.isDead) return;
