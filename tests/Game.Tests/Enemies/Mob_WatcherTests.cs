@@ -54,4 +54,17 @@ public class Mob_WatcherTests : GameTest
 		Assert.Equal(50, (int)player.experiencePoint);
 		Assert.Empty(MobKit.Faults());
 	}
+
+	// in a siege (a mob manager in the level) a watcher goes for the player at once, also one the manager put on a route
+	[Fact]
+	public void InASiegeAWatcherOnARouteGoesForThePlayerItHasNotSeen()
+	{
+		MobKit.Boot(true);
+		new GameObject("MobMng").AddComponent<JHMobMng>();
+		Mob_Watcher watcher = MobKit.Make<Mob_Watcher>(new Vector3(0f, 0f, 20f), typeof(Animator));
+		watcher.phaseBall0 = PhaseBall();
+		watcher.waypointNumber = 0;
+		MobKit.Wake(watcher);
+		Assert.True(Engine.RunUntil(() => watcher.currentMobAIState == Mob.MobAIState.a2OutToIn, 5f));
+	}
 }

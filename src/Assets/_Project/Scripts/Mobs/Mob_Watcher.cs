@@ -134,8 +134,7 @@ public class Mob_Watcher : Mob
                         MobAITrans(MobAIState.a1Alert);
                         StartCoroutine("SendHelpTimer", helpRange);
                     }
-
-					if (IsAlert() == true)
+					else if (IsAlert() == true)
 					{
 						MobAITrans(MobAIState.a1Alert);
 					}
