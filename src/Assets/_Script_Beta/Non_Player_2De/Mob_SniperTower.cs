@@ -924,7 +924,7 @@ public class Mob_SniperTower : Mob
 		else weaponString = pString;
 		while(true){
 			if(myUIFollowTarget.gameObject.activeSelf){
-				float currentShootAccuracy = (float) myGun.realShootAccuracy * 100;	
+				float currentShootAccuracy = (float) myGun.realShootAccuracy * 1000;	
 				currentShootAccuracy = Mathf.Floor(currentShootAccuracy);
 				currentShootAccuracy /= 10;
 				myUILabel.text = weaponString + currentShootAccuracy.ToString() + "%]";
