@@ -1137,7 +1137,7 @@ public class Mob_Zombie_DBoss : Mob
             return;
         }
 
-        if (m_bJumpMelee)        
+        if (m_bJumpMelee && myAnimator != null && myAnimator.GetInteger("codeNumber") == 122)        
             return;       
 
         m_fHpRezenTime = 0;
