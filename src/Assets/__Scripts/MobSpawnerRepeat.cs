@@ -68,7 +68,7 @@ public class MobSpawnerRepeat : MonoBehaviour
 				one.oneMobsManager.AddMob(mob.transform, MobsManager.ArrayKind.SP);
 				mobAsCount = one.oneMobsManager.mobAsCount;
 			
-				if(mobMob.name == "Mob_Zombie" || mobMob.name == "Mob_ZombieFat") 
+				if(mobMob.name.Replace("(Clone)", "") == "Mob_Zombie" || mobMob.name.Replace("(Clone)", "") == "Mob_ZombieFat") 
 				{
 					mobMob.textureNumber = Random.Range(0, 3);
 				} 
@@ -129,7 +129,7 @@ public class MobSpawnerRepeat : MonoBehaviour
 				mobMob.indexNumber = one.oneMobsManager.mobAsCount;
 				one.oneMobsManager.AddMob(mob.transform, MobsManager.ArrayKind.SP);
 				mobAsCount = one.oneMobsManager.mobAsCount;
-				if(mobMob.name == "Mob_Zombie" || mobMob.name == "Mob_ZombieFat") 
+				if(mobMob.name.Replace("(Clone)", "") == "Mob_Zombie" || mobMob.name.Replace("(Clone)", "") == "Mob_ZombieFat") 
 				{
 					mobMob.textureNumber = Random.Range(0, 3);
 				} 
@@ -156,7 +156,7 @@ public class MobSpawnerRepeat : MonoBehaviour
 		mobMob.indexNumber = one.oneMobsManager.mobAsCount;
 
 		one.oneMobsManager.AddMob(mob.transform, MobsManager.ArrayKind.SP);
-		if(mobMob.name == "Mob_Zombie" || mobMob.name == "Mob_ZombieFat") 
+		if(mobMob.name.Replace("(Clone)", "") == "Mob_Zombie" || mobMob.name.Replace("(Clone)", "") == "Mob_ZombieFat") 
 		{
 			mobMob.textureNumber = Random.Range(0, 3);
 		} 
