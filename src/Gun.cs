@@ -161,30 +161,30 @@ public class Gun : MonoBehaviour {
 							}
 							if ( aimRaycastHitedSO.myShotMaster.GetComponent<Mob>() != null ) {
 								isAim	= true;
-								realShootAccuracy	= shootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<Mob>().evasionRate;
+								realShootAccuracy	= realShootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<Mob>().evasionRate;
 							}
 							else if ( aimRaycastHitedSO.myShotMaster.GetComponent<PvPBot>() != null ) {
 								isAim	= true;
 							}
 							else if ( aimRaycastHitedSO.myShotMaster.GetComponent<Leviathan>() != null ) {
 								isAim	= true;
-								realShootAccuracy	= shootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<Leviathan>().evasionRate;
+								realShootAccuracy	= realShootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<Leviathan>().evasionRate;
 							}
 							else if ( aimRaycastHitedSO.myShotMaster.GetComponent<BossPang>() != null ) {
 								isAim	= true;
-								realShootAccuracy	= shootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossPang>().evasionRate;
+								realShootAccuracy	= realShootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossPang>().evasionRate;
 							}
 							else if ( aimRaycastHitedSO.myShotMaster.GetComponent<BossBeast>() != null ) {
 								isAim	= true;
-								realShootAccuracy	= shootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossBeast>().evasionRate;
+								realShootAccuracy	= realShootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossBeast>().evasionRate;
 							}
 							else if ( aimRaycastHitedSO.myShotMaster.GetComponent<BossTeemoVayne>() != null ) {
 								isAim	= true;
-								realShootAccuracy	= shootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossTeemoVayne>().evasionRate;
+								realShootAccuracy	= realShootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossTeemoVayne>().evasionRate;
 							}
 							else if ( aimRaycastHitedSO.myShotMaster.GetComponent<BossDestiny>() != null ) {
 								isAim	= true;
-								realShootAccuracy	= shootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossDestiny>().evasionRate;
+								realShootAccuracy	= realShootAccuracy + AddedAccuracyforMomentalRadar - aimRaycastHitedSO.myShotMaster.GetComponent<BossDestiny>().evasionRate;
 							}
 							else {
 								isAim	= false;
