@@ -61,6 +61,8 @@ public class JHMobMng : MonoBehaviour
 
     private int aa = 0;
 
+    private bool m_bBossPending = false;
+
     Transform m_pBigRemoveTs = null;
     #endregion
     #region 접근자/설정자   ---------------------------------------------
@@ -109,7 +111,8 @@ public class JHMobMng : MonoBehaviour
     //---------------------------------------- create
     public IEnumerator Create(GameObject pGate, int nPrefabNum = 0)
     {
-        nPrefabNum = Random.Range(0, m_pPrefab.Length);
+        if (nPrefabNum == 0)
+            nPrefabNum = Random.Range(0, m_pPrefab.Length);
 
         yield return new WaitForSeconds(1.5f);
 
@@ -177,6 +180,7 @@ public class JHMobMng : MonoBehaviour
 
         mobMob.textureNumber = 0;
         mobMob.wakeNumber = 0;
+        m_bBossPending = false;
         mobMob.mustFakeDead = false;
         mobMob.moveBackPosition = transform.position;
         mobMob.waypointNumber = -1;
@@ -344,6 +348,7 @@ public class JHMobMng : MonoBehaviour
             // End 체크가 아니라 아직 출현 안 한 상태에서 End 도달 가능 
             if( Boss != null )
             {
+                m_bBossPending = true;
                 StartCoroutine(CreateBoss());
             }
         }
@@ -354,7 +359,7 @@ public class JHMobMng : MonoBehaviour
         Debug.Log("State_End");
         Debug.Log("one.oneMobsManager.liveMobAsCount = " + one.oneMobsManager.liveMobAsCount);
         // 강제 개방 문..큰문 MobSpawnGate
-        if ( one.oneMobsManager.liveMobAsCount <= 0 && m_pBigGate_RemoveSrc.m_bActive )
+        if ( one.oneMobsManager.liveMobAsCount <= 0 && m_pBigGate_RemoveSrc.m_bActive && !m_bBossPending )
         {
             m_fCurrTime += Time.deltaTime;
             for (int i = 0; i < m_nMaxGate; ++i)

@@ -101,4 +101,18 @@ public class JHMobMngTests : GameTest
 		Assert.Equal("MobMngbody", bossMob.name);
 		Assert.Equal(5, Scene.One.oneMobsManager.liveMobAsCount);
 	}
+
+	[Fact]
+	public void WithTheFirstWaveGoneTheStageWaitsForTheBossBeforeItClears()
+	{
+		shooterRoot player = LevelKit.Boot();
+		Scene.StartStage("RandomElimination");
+		JHMobMng mng = MakeArena(LevelKit.ZombiePrefab());
+		mng.m_fProgWaitTime = 14f;
+		Assert.True(Engine.RunUntil(() => LevelKit.Mobs().Length == 2, 10f));
+		Engine.Run(1f);
+		Scene.One.oneMobsManager.KillAll();
+		Assert.True(Engine.RunUntil(() => LevelKit.Mobs().Any(m => m.transform.position == new Vector3(0f, 0f, -12f)), 20f));
+		Assert.NotEqual("EliminationClear", player.externalAutoPlayName);
+	}
 }
