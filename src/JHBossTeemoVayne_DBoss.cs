@@ -1006,6 +1006,7 @@ public class JHBossTeemoVayne_DBoss : Mob
 		
 		yield return new WaitForSeconds(2.8f);
 		
+		myAnimator = transform.Find ("UniversalTrooperHD_Ruby").GetComponent<Animator>();
 		myAnimator.gameObject.SetActive(true);
 		myGun = myAnimator.GetComponentInChildren<Gun>();
 		
