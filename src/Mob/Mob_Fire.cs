@@ -152,12 +152,12 @@ public class Mob_Fire : Mob
 					MobAITrans( MobAIState.a1Alert);						// Zombies automatically run
 				}
 
-				if (IsAlert())
+				else if (IsAlert())
 				{
 					MobAITrans(MobAIState.a1Alert);
 					StartCoroutine("SendHelpTimer", helpRange);
 				}
-				if (Time.time > timeTo_stopRestLoaming)
+				else if (Time.time > timeTo_stopRestLoaming)
 				{
 					MobAITrans(MobAIState.a0Move);
 				}
@@ -176,7 +176,7 @@ public class Mob_Fire : Mob
 					MobAITrans(MobAIState.a1Alert);
 					StartCoroutine("SendHelpTimer", helpRange);
 				}
-				if ( m_fHelpWaitTime > 3.0f && IsAlert() ){
+				else if ( m_fHelpWaitTime > 3.0f && IsAlert() ){
 					m_fHelpWaitTime = 0.0f;
 					MobAITrans(MobAIState.a1Alert);
 					StartCoroutine("SendHelpTimer", helpRange);
@@ -231,7 +231,7 @@ public class Mob_Fire : Mob
 					StartCoroutine("SendHelpTimer", helpRange);
 				}
 
-				if (IsAlert())
+				else if (IsAlert())
 				{
 					MobAITrans(MobAIState.a1Alert);
 					Debug.Log("Help");

@@ -51,4 +51,16 @@ public class Mob_FireTests : GameTest
 		Assert.Equal(1000f, (float)player.hitPoint);
 		Assert.False(player.isParalized);
 	}
+
+	// when a siege starts (a mob manager comes into the level) a wandering fire rushes the player at once, though it has not heard him
+	[Fact]
+	public void WhenASiegeStartsAWanderingFireRushesThePlayerItHasNotHeard()
+	{
+		MobKit.Boot();
+		Mob_Fire m = Fire(new Vector3(0f, 0f, 20f), out JHMob_Fire_End end);
+		Engine.Run(1f);
+		Assert.True(m.currentMobAIState == Mob.MobAIState.a0Stay || m.currentMobAIState == Mob.MobAIState.a0Move);
+		new GameObject("MobMng").AddComponent<JHMobMng>();
+		Assert.True(Engine.RunUntil(() => m.currentMobAIState == Mob.MobAIState.a2OutToIn, 3f));
+	}
 }
