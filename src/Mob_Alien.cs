@@ -110,6 +110,7 @@ public class Mob_Alien : Mob {
 				if (FindObjectOfType<JHMobMng>() != null) {
 					MobAITrans(MobAIState.a1Alert);
 					SendHelp(helpRange);
+					break;
 				}
 				
 				if (IsAlert()) {
@@ -188,6 +189,7 @@ public class Mob_Alien : Mob {
 				if (FindObjectOfType<JHMobMng>() != null) { 
 					MobAITrans(MobAIState.a1Alert);
 					StartCoroutine("SendHelpTimer", helpRange);
+					break;
 				}
 				
 				if (IsAlert()) {

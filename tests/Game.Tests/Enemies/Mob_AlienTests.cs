@@ -38,4 +38,16 @@ public class Mob_AlienTests : GameTest
 		Engine.Run(0.5f);
 		Assert.Equal(Mob.MobAIState.a1Alert, alien.currentMobAIState);
 	}
+
+	// in a siege (a mob manager in the level) an alien goes for the player at once, also one the manager put on a route
+	[Fact]
+	public void InASiegeAnAlienOnARouteGoesForThePlayerItHasNotSeen()
+	{
+		MobKit.Boot(true);
+		new GameObject("MobMng").AddComponent<JHMobMng>();
+		Mob_Alien alien = MobKit.Make<Mob_Alien>(new Vector3(0f, 0f, 20f), typeof(Animator));
+		alien.waypointNumber = 0;
+		MobKit.Wake(alien);
+		Assert.True(Engine.RunUntil(() => alien.currentMobAIState == Mob.MobAIState.a2OutToIn, 5f));
+	}
 }
