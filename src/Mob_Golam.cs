@@ -121,6 +121,7 @@ public class Mob_Golam : Mob
 			{
 				MobAITrans(MobAIState.a1Alert);
 				StartCoroutine("SendHelpTimer", helpRange);
+				break;
 			}
 			
 			if (IsAlert())
@@ -181,6 +182,7 @@ public class Mob_Golam : Mob
 			{
 				MobAITrans(MobAIState.a1Alert);
 				StartCoroutine("SendHelpTimer", helpRange);
+				break;
 			}
 			if (IsAlert())
 			{

@@ -50,4 +50,16 @@ public class Mob_GolamTests : GameTest
 		Engine.Run(0.7f);
 		Assert.Equal(1.2f * 1.7f, golam.myNavMeshAgent.speed, 3);
 	}
+
+	// in a siege (a mob manager in the level) a golam goes for the player at once, also one the manager put on a route
+	[Fact]
+	public void InASiegeAGolamOnARouteGoesForThePlayerItHasNotSeen()
+	{
+		MobKit.Boot(true);
+		new GameObject("MobMng").AddComponent<JHMobMng>();
+		Mob_Golam golam = MakeGolam(new Vector3(0f, 0f, 20f));
+		golam.waypointNumber = 0;
+		MobKit.Wake(golam);
+		Assert.True(Engine.RunUntil(() => golam.currentMobAIState == Mob.MobAIState.a2OutToIn, 5f));
+	}
 }
