@@ -64,6 +64,7 @@ public class Mob_Watcher_0609 : Mob
 			{
 				MobAITrans(MobAIState.a1Alert);
 				StartCoroutine("SendHelpTimer", helpRange);
+				break;
 			}
 			
 			if (IsAlert())
@@ -73,6 +74,19 @@ public class Mob_Watcher_0609 : Mob
 			else if (waypointNumber != -1 && Time.time > timeTo_stopRestLoaming)
 			{
 				MobAITrans(MobAIState.a0Move);
+			}
+			
+			break;
+			
+		case MobAIState.a0Move:
+			
+			if (IsAlert())
+			{
+				MobAITrans(MobAIState.a1Alert);
+			}
+			else if (IsDestined() || Time.time > timeTo_timeOut)
+			{
+				MobAITrans(MobAIState.a0Stay);
 			}
 			
 			break;
