@@ -114,6 +114,8 @@ public class CatEvent : MonoBehaviour
 			yield return null;
 			t += Time.deltaTime;
 		}
+
+		myNavMeshAgent.updateRotation	= true;
 	}
 
 	IEnumerator LerpSpeed( float fromSpeed, float toSpeed, float duration )
