@@ -1084,6 +1084,9 @@ public class PvPBot : MonoBehaviour {
 		case "Tumble":
 			StopTumble();
 			break;
+		case "DashAttack":
+			StopDashAttack();
+			break;
 		default:
 			break;
 		}

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -113,5 +114,20 @@ public class PvPBotTests : GameTest
 		Assert.True(Engine.RunUntil(() => go == null, 4.1f));
 		Engine.Step();
 		Assert.Equal(new[] { bots[0] }, PvPBotsManager.oneThis.allPvPBots);
+	}
+
+	[Fact]
+	public void ABotShotDownInTheFirstStepsOfItsDashStaysOutOfTheFightUntilItComesBack()
+	{
+		shooterRoot player = MobKit.Boot();
+		PvPBot bot = Match(player, "PvPBotA")[0];
+		Assert.True(Engine.RunUntil(() => bot.myTarget == player.transform, 20f));
+		typeof(PvPBot).GetField("hitPoint", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bot, 1f);
+		bot.SendMessage("StartDashAttack");
+		ShootOutALife(bot, 2);
+		Engine.Run(1f);
+		foreach (string flag in new[] { "isChase", "canShoot", "isUpdateRotation" })
+			Assert.False((bool)typeof(PvPBot).GetField(flag, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bot));
+		Assert.True(Engine.RunUntil(() => bot.transform.Find("ShootableObject body").gameObject.activeSelf, 3.5f));
 	}
 }
