@@ -833,6 +833,8 @@ public class BossDynamo : MonoBehaviour
 		if (hitPoint == 0f) {
 			StartCoroutine("Die");
 			StopCoroutine("Play_DualCannon");
+			StopCoroutine("Play_Cluster");
+			StopCoroutine("Play_Plasma");
 			yield break;
 		}
 
