@@ -54,4 +54,17 @@ public class Mob_Scythe_BigTests : GameTest
 		Assert.True(Engine.RunUntil(() => Vector3.Distance(m.transform.position, player.transform.position) < 1.3f, 2f));
 		Assert.True(Engine.RunUntil(() => !m.isDistorted, 1f));
 	}
+
+	[Fact]
+	public void ShotDeadDuringItsSwingItNoLongerHitsThePlayer()
+	{
+		shooterRoot player = MobKit.Boot();
+		Mob_Scythe_Big m = Reaper(new Vector3(0f, 0f, 6f));
+		Assert.True(Engine.RunUntil(() => m.currentSolidAction == Mob.SolidAction.melee, 4f));
+		MobKit.PlayerGun.damageMin = 10000f;
+		MobKit.Shoot(m);
+		Engine.Run(2f);
+		Assert.Equal(0, player.ImHit);
+		Assert.Equal(player.hitPointMax, player.hitPoint);
+	}
 }

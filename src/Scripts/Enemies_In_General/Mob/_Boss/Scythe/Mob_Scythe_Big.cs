@@ -1105,7 +1105,7 @@ public class Mob_Scythe_Big : Mob
 		
 		while(Time.time < timeuntil && !HitOn)
 		{
-			if( hitPoint == 0.0f ) 
+			if( hitPoint <= 0.0f ) 
 			{
 				yield break;
 			}
