@@ -7,9 +7,9 @@ public class IfGamePadEnable : MonoBehaviour {
 	}
 	
 	IEnumerator CheckPad () {
-		while (!theOne.oneThis.oneShooterRoot.usingController)
+		while (true)
 		{
-			GetComponent<UISprite>().enabled = true;
+			GetComponent<UISprite>().enabled = theOne.oneThis.oneShooterRoot.usingController;
 			yield return new WaitForSeconds(2);
 		}
 	}

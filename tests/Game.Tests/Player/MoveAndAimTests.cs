@@ -152,22 +152,22 @@ public class AimPointTests : GameTest
 public class IfGamePadEnableTests : GameTest
 {
 	[Fact]
-	public void TheSpriteIsTurnedBackOnEveryTwoSecondsUntilAPadIsUsed()
+	public void TheSpriteIsShownOnlyWhileAPadIsUsedCheckedEveryTwoSeconds()
 	{
 		PlayerKit.Boot();
-		UISprite sprite = Make<UISprite>("PadHint");
+		UISprite sprite = Make<UISprite>("PadIcon");
 		sprite.gameObject.AddComponent<IfGamePadEnable>();
 		Engine.Step();
-		sprite.enabled = false;
+		sprite.enabled = true;
 		Engine.Run(1.5f);
-		Assert.False(sprite.enabled);
-		Engine.Run(0.6f);
 		Assert.True(sprite.enabled);
+		Engine.Run(0.6f);
+		Assert.False(sprite.enabled);
 		InputState.SetAxis("Joy1 Axis 1", 1f);
 		Engine.Run(2f);
 		sprite.enabled = false;
-		Engine.Run(4f);
-		Assert.False(sprite.enabled);
+		Engine.Run(2f);
+		Assert.True(sprite.enabled);
 	}
 
 	[Fact]
