@@ -132,7 +132,8 @@ public class Mob_Drone : MonoBehaviour
 
                 waypointNumber = RecentWayPointNumber;
 
-                this.target = myMobWaypointSet.waypoints[waypointNumber];
+                if (myMobWaypointSet != null && waypointNumber >= 0)
+                    this.target = myMobWaypointSet.waypoints[waypointNumber];
 
                 AlertDuration += 10f;
 
@@ -200,7 +201,8 @@ public class Mob_Drone : MonoBehaviour
                 isAlert = false;
                 StartAlert = false;
                 waypointNumber = RecentWayPointNumber;
-                this.target = myMobWaypointSet.waypoints[waypointNumber];
+                if (myMobWaypointSet != null && waypointNumber >= 0)
+                    this.target = myMobWaypointSet.waypoints[waypointNumber];
                 AlertTimer = 5f;
             }
         }

@@ -76,4 +76,17 @@ public class Mob_DroneTests : GameTest
 		player.underTree = false;
 		Assert.True(Engine.RunUntil(() => m.StartAlert, 30f));
 	}
+
+	// a drone put in the level without a route goes for the player from the start, and its alarm runs out without a fault
+	[Fact]
+	public void ADroneWithoutARouteEndsItsAlarmWithoutAFault()
+	{
+		MobKit.Boot();
+		Mob_Drone m = Drone(new Vector3(0f, 3f, 20f));
+		m.myMobWaypointSet = null;
+		Assert.True(Engine.RunUntil(() => m.isAlert, 10f));
+		Assert.True(Engine.RunUntil(() => !m.isAlert, 45f));
+		Engine.Step();
+		Assert.Empty(MobKit.Faults());
+	}
 }
