@@ -55,6 +55,7 @@ public class Object_Switch : MonoBehaviour
 			}
 			else	return;
 		}
+		isActivated = true;
 
 		if (DoorLight != null)
 		{
@@ -109,6 +110,7 @@ public class Object_Switch : MonoBehaviour
 	{
 		if (isActivated)
 			return;
+		isActivated = true;
 
 		needKey = false;
 		if (DoorLight != null)

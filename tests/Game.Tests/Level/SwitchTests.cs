@@ -90,6 +90,22 @@ public class Object_SwitchTests : GameTest
 		Assert.False(locked.EnableObject.activeSelf);
 		Assert.False(locked.needKey);
 	}
+
+	[Fact]
+	public void TwoSwitchesChainedToEachOtherEachActivateOnce()
+	{
+		shooterRoot player = LevelKit.Boot();
+		Object_Switch a = MakeSwitch(false, out GameObject _), b = MakeSwitch(false, out GameObject _);
+		a.ChainReaction = b.ChainReaction = Object_Switch.ENUM_Chain.Activate;
+		a.ChangeKeys = new[] { b };
+		b.ChangeKeys = new[] { a };
+		a.ActiveSound = AudioClip.Create("click", 4410, 1, 44100, false);
+		Engine.Step();
+		a.Do();
+		Engine.Run(2f);
+		Assert.True(b.EnableObject.activeSelf);
+		Assert.Single(player.myAudio_effect.oneShots, s => s.Key == a.ActiveSound);
+	}
 }
 
 public class Object_SpawnSwitchTests : GameTest
