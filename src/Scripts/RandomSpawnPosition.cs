@@ -16,6 +16,7 @@ public class RandomSpawnPosition : MonoBehaviour {
 		
 		for (int i = 0; i < SeedPositions.Length; i++)
 		{
+			if (!System.Array.Exists(RandomObject, o => o.transform.position == Vector3.zero)) break;
 			int tempRandom = Random.Range( 0,RandomObject.Length);
 			while (RandomObject[tempRandom].transform.position != Vector3.zero) 
 			{

@@ -113,6 +113,21 @@ public class RandomSpawnPositionTests : GameTest
 		Engine.Step();
 		Assert.Equal(Vector3.zero, actor.transform.position);
 	}
+
+	[Fact]
+	public void FewerActorsAtTheOriginThanSeedsPlacesThoseAndStartGoesOn()
+	{
+		var actors = new[] { new GameObject("A"), new GameObject("B") };
+		actors[1].transform.position = new Vector3(9f, 9f, 9f);
+		RandomSpawnPosition spawn = Make<RandomSpawnPosition>("Manager");
+		spawn.RandomObject = actors;
+		spawn.SeedPositions = new[] { Seed(3f), Seed(6f) };
+		var start = new System.Threading.Thread(Engine.Step) { IsBackground = true };
+		start.Start();
+		Assert.True(start.Join(5000));	// Start has not hung
+		Assert.Equal(new Vector3(3f, 0f, 0f), actors[0].transform.position);
+		Assert.Equal(new Vector3(9f, 9f, 9f), actors[1].transform.position);
+	}
 }
 
 public class GoToOtherStageTests : GameTest
