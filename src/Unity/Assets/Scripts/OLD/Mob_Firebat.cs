@@ -194,7 +194,7 @@ public class Mob_Firebat : Mob {
 					distanceToPlayer = Vector3.Distance(transform.position, one.oneShooterRoot.myTransform.position);
 					if(distanceToPlayer < 1.5f){
 						one.oneShooterRoot.StartHit(transform.position, (int)EDamageType._ennemySpooker, 0f, damageMin + Random.Range(damageRandom*-1.0f, damageRandom+1.0f));
-						m_fHitDash += 0.5f;
+						m_fHitDash = Time.time + 0.5f;
 					}
 
 					float BaarVi = Vector3.Distance(hittingCollider.transform.position, transform.position);
@@ -207,7 +207,7 @@ public class Mob_Firebat : Mob {
 							pushingVector += transform.forward*2.0f;
 							
 							thisBarrel.MeleeHitMe(pushingVector);
-							m_fHitDash += 0.5f;
+							m_fHitDash = Time.time + 0.5f;
 						}
 						MovableOb_fence thisFence = hittingCollider.attachedRigidbody.GetComponent<MovableOb_fence>();
 						if(thisFence != null) {
