@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 // A HUD panel of the game: wigets are its widget groups (looked up by index by the game), and StartFadeNGUIPanel fades
 // the whole panel to an alpha over a time. With mustDeactivateAtEnd a panel faded out to 0 is switched off at the end;
@@ -10,6 +11,7 @@ public class NGUIPanel : MonoBehaviour {
 
 	int count_Fade;
 	float currentAlpha = 1f;
+	Dictionary<UIWidget, float> widgetFullAlpha = new Dictionary<UIWidget, float>();
 
 	public void StartFadeNGUIPanel (float toAlpha, float duration, bool mustDeactivateAtEnd = false) {
 		count_Fade++;
@@ -60,7 +62,13 @@ public class NGUIPanel : MonoBehaviour {
 		}else{
 			UIWidget[] myWidgets = GetComponentsInChildren<UIWidget>(true);
 			for(int i = 0; i < myWidgets.Length; i++){
-				float fullAlpha = currentAlpha > 0f ? myWidgets[i].alpha / currentAlpha : 1f;
+				float fullAlpha;
+				if(currentAlpha > 0f){
+					fullAlpha = myWidgets[i].alpha / currentAlpha;
+					widgetFullAlpha[myWidgets[i]] = fullAlpha;
+				}else if(!widgetFullAlpha.TryGetValue(myWidgets[i], out fullAlpha)){
+					fullAlpha = 1f;
+				}
 				myWidgets[i].alpha = Mathf.Clamp01(fullAlpha * alpha);
 			}
 		}
