@@ -8,9 +8,16 @@ public class Effect_warning : MonoBehaviour
 		StartCoroutine(Disappear());
 	}
 	
+	private float baseScale;
+	
+	void Awake ()
+	{
+		baseScale = transform.localScale.x;
+	}
+	
 	IEnumerator Disappear()
 	{
-		float firstScale = transform.localScale.x;
+		float firstScale = baseScale;
 		for(float f = 0; f < 2; f += Time.deltaTime)
 		{
 			if(f < 0.5f)
