@@ -333,6 +333,10 @@ public class Mob_Agari_DBoss : Mob
 					yield return null;
 				}
 				
+				if(hitPoint <= 0){
+					break;
+				}
+
 				sca.x = FF;
 				sca.y = sca.x;
 				sca.z = sca.x;
@@ -1006,10 +1010,10 @@ public class Mob_Agari_DBoss : Mob
 				return;
 			}
 			
-			StopCoroutine(Gaze());
+			StopCoroutine("Gaze");
 			m_pEatTarget = null;
-			StopCoroutine(Cor_EatMob());
-			StopCoroutine(CorShot());
+			StopCoroutine("Cor_EatMob");
+			StopCoroutine("CorShot");
 			
 			shooterRoot _shrt = theOne.oneThis.oneShooterRoot;
 			myShootableObject.LockOffMe();
@@ -1054,7 +1058,7 @@ public class Mob_Agari_DBoss : Mob
 			return;
 		}
 		
-		StartCoroutine(CorShot());
+		StartCoroutine("CorShot");
 	}
 	
 	IEnumerator CorShot()
@@ -1083,7 +1087,7 @@ public class Mob_Agari_DBoss : Mob
 	
 		m_pShotObject.transform.FindChild("Ball").GetComponent<JHAgariCollisionBehaviour>().m_pWather = gameObject;
 		m_pShotObject.transform.FindChild("Ball").GetComponent<JHAgariCollisionBehaviour>().targetPos = pos;
-		StartCoroutine(Gaze());
+		StartCoroutine("Gaze");
 		yield return new WaitForSeconds(0.25f);
 		while (true) {
 			

@@ -77,4 +77,18 @@ public class Mob_Agari_DBossTests : GameTest
 		m.StartHit(100f, Mob.AttackType.bullet, Vector3.zero);
 		Assert.Equal(2750f, (float)m.hitPoint);
 	}
+
+	[Fact]
+	public void KilledOnItsWayToEatAMobItStaysDead()
+	{
+		MobKit.Boot();
+		Mob_Agari_DBoss m = Agari(new Vector3(0f, 0f, 30f));
+		Mob_Zombie prey = MobKit.Make<Mob_Zombie>(new Vector3(1.8f, 0f, 30f), typeof(RagdollControl));
+		for (int i = 0; i < 6; i++) MobKit.Node("bone" + i, prey.myCharaModelTransform, typeof(Rigidbody)).rigidbody.isKinematic = true;
+		MobKit.Wake(prey);
+		Assert.True(Engine.RunUntil(() => m.myNavMeshAgent.speed == 4.5f, 5f));
+		m.StartHit(m.hitPoint, Mob.AttackType.bullet, Vector3.zero);
+		Engine.Run(0.5f);
+		Assert.Equal(Mob.SolidAction.dead, m.currentSolidAction);
+	}
 }
