@@ -48,4 +48,15 @@ public class Mob_PentomSoldierTests : GameTest
 		Assert.True(m.transform.position.z > 5f);
 		Assert.True(Engine.RunUntil(() => m.currentMobAIState == Mob.MobAIState.a2OutStay, 6f));
 	}
+
+	// in a siege (a mob manager in the level) a phantom goes for the player at once, also one the manager put on a route
+	[Fact]
+	public void InASiegeAPhantomOnARouteGoesForThePlayerItHasNotSeen()
+	{
+		MobKit.Boot();
+		new GameObject("MobMng").AddComponent<JHMobMng>();
+		Mob_PentomSoldier m = Pentom(new Vector3(0f, 0f, 20f));
+		m.waypointNumber = 0;
+		Assert.True(Engine.RunUntil(() => m.currentMobAIState == Mob.MobAIState.a2OutToIn, 5f));
+	}
 }

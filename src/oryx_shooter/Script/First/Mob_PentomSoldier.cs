@@ -80,6 +80,7 @@ public class Mob_PentomSoldier : Mob
 				MobAITrans(Mob.MobAIState.a1Alert);
 				
 				StartCoroutine("SendHelpTimer", helpRange);
+				break;
 			}
 			
 			if (IsAlert())
