@@ -47,6 +47,23 @@ public class MobTests : GameTest
 	}
 
 	[Fact]
+	public void AMobStruckInMeleeCallsForHelpAfterItsCallTime()
+	{
+		MobKit.Boot(true).SetMyTransform(new Vector3(1f, 0f, 0f), 0f);
+		Mob_Alien struck = MobKit.Make<Mob_Alien>(new Vector3(0f, 0f, 5f));
+		Mob_Zombie near = MobKit.Make<Mob_Zombie>(new Vector3(2f, 0f, 7f));
+		struck.transform.rotation = near.transform.rotation = Quaternion.identity;
+		MobKit.Wake(struck);
+		MobKit.Wake(near);
+		Engine.Run(1f);
+		struck.StartHit(10f, Mob.AttackType.melee, Vector3.zero);
+		Engine.Run(1f);
+		Assert.Equal(Mob.MobAIState.a0Stay, near.currentMobAIState);
+		Engine.Run(2.5f);
+		Assert.Equal(Mob.MobAIState.a2OutToIn, near.currentMobAIState);
+	}
+
+	[Fact]
 	public void AShotPushesTheMobBackAndAShotInItsBackHurtsHalfAgainAsMuch()
 	{
 		MobKit.Boot(true);

@@ -716,7 +716,7 @@ public class Mob : MonoBehaviour
 					if (bUseSendHelp == true)
 					{	
 						theTarget = one.oneShooterRoot.myTransform;
-						SendHelpTimer (helpRange);
+						StartCoroutine (SendHelpTimer (helpRange));
 					}
 
 					if (myMobType == MobType.humanboss)
@@ -733,7 +733,7 @@ public class Mob : MonoBehaviour
 					if (bUseSendHelp == true)
 					{	
 						theTarget = one.oneShooterRoot.myTransform;
-						SendHelpTimer (helpRange);
+						StartCoroutine (SendHelpTimer (helpRange));
 					}
 
 					if (myMobType == MobType.humanboss)
@@ -750,7 +750,7 @@ public class Mob : MonoBehaviour
 					if (bUseSendHelp == true)
 					{	
 						theTarget = one.oneShooterRoot.myTransform;
-						SendHelpTimer (helpRange);
+						StartCoroutine (SendHelpTimer (helpRange));
 					}
 
 					StartCoroutine (Hit (animatorCode, pushDirection, 6f, 1.2f, 0f));
