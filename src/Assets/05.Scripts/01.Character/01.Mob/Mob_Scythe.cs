@@ -184,7 +184,7 @@ public class Mob_Scythe : Mob
                     StartCoroutine("SendHelpTimer", (float)helpRange);
                 }
 
-                if (IsAlert())
+                else if (IsAlert())
                 {
                     MobAITrans(MobAIState.a1Alert);
                 }
