@@ -177,7 +177,7 @@ protected override void MobAIUpdate() {
 			StartCoroutine("SendHelpTimer", helpRange);
 		}
 		
-		if( IsAlert() ) {		// If you know is an alert state
+		else if( IsAlert() ) {		// If you know is an alert state
 			MobAITrans( MobAIState.a1Alert );
 		} else if( waypointNumber != -1 && Time.time > timeTo_stopRestLoaming ) { 
 			//------------------------------------------------------------
