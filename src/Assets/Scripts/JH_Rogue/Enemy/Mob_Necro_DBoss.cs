@@ -707,7 +707,7 @@ public class Mob_Necro_DBoss : Mob {
 				StartCoroutine ("SendHelpTimer", helpRange);
 			}
 
-			if (IsAlert()) {
+			else if (IsAlert()) {
 				MobAITrans(MobAIState.a1Alert);
 			} else if (waypointNumber != -1 && Time.time > timeTo_stopRestLoaming) {
 				MobAITrans (MobAIState.a0Move);
