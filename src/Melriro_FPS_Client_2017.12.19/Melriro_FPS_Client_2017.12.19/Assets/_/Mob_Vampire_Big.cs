@@ -370,7 +370,7 @@ public class Mob_Vampire_Big : Mob{
 				MobAITrans(MobAIState.a1Alert);				//몹매니저가있을때는 알림상태로 바로 변환
 				StartCoroutine("SendHelpTimer", helpRange);
 			}
-			if(IsAlert()){
+			else if(IsAlert()){
 				MobAITrans(MobAIState.a1Alert);
 			}
 			else if(waypointNumber != -1){
