@@ -506,7 +506,7 @@ public class Mob_Scythe_Big : Mob
 				MobAITrans			(MobAIState.a1Alert);
 			}
 			
-			if (IsAlert())
+			else if (IsAlert())
 			{
 				MobAITrans			(MobAIState.a1Alert);
 			}
