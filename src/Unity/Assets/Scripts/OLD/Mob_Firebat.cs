@@ -318,7 +318,7 @@ public class Mob_Firebat : Mob {
 				StartCoroutine("SendHelpTimer", helpRange);
 			}
 
-			if (IsAlert()) {
+			else if (IsAlert()) {
 				MobAITrans(MobAIState.a1Alert);
 			}
 			else if (waypointNumber != -1 && Time.time > timeTo_stopRestLoaming) {
