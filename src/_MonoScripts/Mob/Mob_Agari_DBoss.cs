@@ -516,7 +516,7 @@ public class Mob_Agari_DBoss : Mob
 				MobAITrans(MobAIState.a1Alert);
 			}
 			
-			if( IsAlert() == true)
+			else if( IsAlert() == true)
 			{
 				MobAITrans(MobAIState.a1Alert);
 			}
