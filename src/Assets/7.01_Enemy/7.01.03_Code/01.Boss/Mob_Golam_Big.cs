@@ -562,7 +562,7 @@ public class Mob_Golam_Big : Mob
                     StartCoroutine("SendHelpTimer", helpRange);
                 }
                 
-                if (IsAlert())
+                else if (IsAlert())
                 {
                     MobAITrans(MobAIState.a1Alert);
                 }
@@ -634,7 +634,7 @@ public class Mob_Golam_Big : Mob
                     StartCoroutine("SendHelpTimer", helpRange);
                 }
 
-                if (IsAlert())
+                else if (IsAlert())
                 {
                     MobAITrans(MobAIState.a1Alert);
                 }
