@@ -454,7 +454,7 @@ public class Mob_VampireBat2 : Mob
                         MobAITrans(MobAIState.a1Alert);
                         SendHelp(helpRange);
                     }
-                    if (IsAlert())
+                    else if (IsAlert())
                     {
                         MobAITrans(MobAIState.a1Alert);
                     }
@@ -526,7 +526,7 @@ public class Mob_VampireBat2 : Mob
                         MobAITrans(MobAIState.a1Alert);
                         StartCoroutine("SendHelpTimer", helpRange);
                     }
-                    if (IsAlert())
+                    else if (IsAlert())
                     {
                         MobAITrans(MobAIState.a1Alert);
                     }
