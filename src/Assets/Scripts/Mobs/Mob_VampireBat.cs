@@ -358,7 +358,7 @@ public class Mob_VampireBat : Mob
 				MobAITrans(MobAIState.a1Alert);
 				SendHelp(helpRange);
 			}
-			if(IsAlert())
+			else if(IsAlert())
 			{
 				MobAITrans(MobAIState.a1Alert);
 			}
@@ -421,7 +421,7 @@ public class Mob_VampireBat : Mob
 				MobAITrans(MobAIState.a1Alert);
 				StartCoroutine("SendHelpTimer", helpRange);
 			}
-			if(IsAlert())
+			else if(IsAlert())
 			{
 				MobAITrans(MobAIState.a1Alert);
 			}
