@@ -687,7 +687,7 @@ public class Mob_Alien_Big : Mob {
 				MobAITrans(MobAIState.a1Alert);
 			}
 			
-			if (IsAlert()) {
+			else if (IsAlert()) {
 				MobAITrans(MobAIState.a1Alert);
 			} else {
 				if (waypointNumber != -1 && Time.time > timeTo_stopRestLoaming) {
@@ -740,7 +740,7 @@ public class Mob_Alien_Big : Mob {
 				MobAITrans(MobAIState.a1Alert);
 			}
 			
-			if (IsAlert()) {
+			else if (IsAlert()) {
 				MobAITrans(MobAIState.a1Alert);
 			} else if (IsDestined()) {
 				MobAITrans(MobAIState.a0Stay);
