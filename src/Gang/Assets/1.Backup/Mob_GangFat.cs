@@ -130,7 +130,7 @@ public class Mob_GangFat : Mob {
 			SendHelp(helpRange);
 		}
 		
-		if(IsAlert())
+		else if(IsAlert())
 			MobAITrans(MobAIState.a1Alert);
 		else if(waypointNumber != -1 && Time.time>timeTo_stopRestLoaming)
 			MobAITrans (MobAIState.a0Move);
@@ -194,7 +194,7 @@ public class Mob_GangFat : Mob {
 			}
 			
 			
-			if(IsAlert())
+			else if(IsAlert())
 				MobAITrans(MobAIState.a1Alert);
 			else if(IsDestined())
 				MobAITrans(MobAIState.a0Stay);
