@@ -142,7 +142,7 @@ public class Mob_Dog : Mob
 				SendHelp (helpRange);
 			}
 			
-			if (IsAlert ())
+			else if (IsAlert ())
 				MobAITrans (MobAIState.a1Alert);
 			
 			else if (waypointNumber != -1)
@@ -202,7 +202,7 @@ public class Mob_Dog : Mob
 					StartCoroutine ("SendHelpTimer", helpRange);
 				}
 				
-				if (IsAlert ())
+				else if (IsAlert ())
 					MobAITrans (MobAIState.a1Alert);
 				
 				else if (IsDestined ())
