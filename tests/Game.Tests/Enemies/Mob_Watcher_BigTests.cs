@@ -52,4 +52,22 @@ public class Mob_Watcher_BigTests : GameTest
 		Engine.Run(0.5f);
 		Assert.False(laser.enabled);
 	}
+
+	// a great eye put on a route still hears the player and turns to him
+	[Fact]
+	public void OnARouteItStillHearsThePlayer()
+	{
+		shooterRoot player = MobKit.Boot(true);
+		Mob_Watcher_Big eye = MakeEye(new Vector3(0f, 0f, 9f));
+		GameObject route = new GameObject("Route");
+		MobKit.Node("wp0", route.transform).transform.position = new Vector3(4f, 0f, 9f);
+		MobKit.Node("wp1", route.transform).transform.position = new Vector3(-4f, 0f, 9f);
+		eye.myMobWaypointSet = route.AddComponent<MobWaypointSet>();
+		eye.waypointNumber = 0;
+		MobKit.Wake(eye);
+		Assert.True(Engine.RunUntil(() => eye.currentMobAIState == Mob.MobAIState.a0Move, 5f));
+		Engine.Run(1f);
+		// the player keeps running about
+		Assert.True(Engine.RunUntil(() => { player.wannaNoiseRange = 12f; return eye.currentMobAIState == Mob.MobAIState.a1Alert; }, 2f));
+	}
 }

@@ -512,13 +512,24 @@ public class Mob_Watcher_Big : Mob
 					StartCoroutine("SendHelpTimer", helpRange);
 				}
 				 
-				if( IsAlert() )
+				else if( IsAlert() )
 				{
 					MobAITrans(MobAIState.a1Alert);
 				}
 				else if( waypointNumber != -1 && Time.time > timeTo_stopRestLoaming)
 				{
 					MobAITrans(MobAIState.a0Move);
+				}
+				break;
+				
+			case MobAIState.a0Move:
+				if( IsAlert() )
+				{
+					MobAITrans(MobAIState.a1Alert);
+				}
+				else if( IsDestined() )
+				{
+					MobAITrans(MobAIState.a0Stay);
 				}
 				break;
 				
@@ -554,7 +565,7 @@ public class Mob_Watcher_Big : Mob
 					MobAITrans( MobAIState.a1Alert);	
 					StartCoroutine("SendHelpTimer", helpRange);
 				}
-				if( IsAlert() )
+				else if( IsAlert() )
 				{
 					Debug.Log("IsAlert");
 					MobAITrans(MobAIState.a1Alert);
