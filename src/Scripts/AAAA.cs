@@ -577,7 +577,7 @@ public class AAAA : Mob
         {
             if (myUIFollowTarget.gameObject.activeSelf)
             {
-                float currentShootAccuracy = myGun.realShootAccuracy * 100f;//조준율.
+                float currentShootAccuracy = myGun.realShootAccuracy * 1000f;//조준율.
                 currentShootAccuracy = Mathf.Floor(currentShootAccuracy);
                 currentShootAccuracy = currentShootAccuracy / 10f;
                 myUILabel.text = weaponString + currentShootAccuracy + "%]";
