@@ -1098,7 +1098,7 @@ public class Mob_Sniper : Mob
         {
             if (myUIFollowTarget.gameObject.activeSelf)
             {
-                float currentShootAccuracy = myGun.realShootAccuracy * 100;
+                float currentShootAccuracy = myGun.realShootAccuracy * 1000;
 
                 currentShootAccuracy = Mathf.Floor(currentShootAccuracy);
                 currentShootAccuracy /= 10f;
