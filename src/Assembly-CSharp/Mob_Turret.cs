@@ -215,7 +215,7 @@ public class Mob_Turret : Mob
 		{
 			if (this.myUIFollowTarget.gameObject.activeSelf)
 			{
-				float currentShootAccuracy = (float)this.myGun.realShootAccuracy * 100f;
+				float currentShootAccuracy = (float)this.myGun.realShootAccuracy * 1000f;
 				currentShootAccuracy = Mathf.Floor(currentShootAccuracy);
 				currentShootAccuracy /= 10f;
 				this.myUILabel.text = weaponString + currentShootAccuracy.ToString() + "%]";
