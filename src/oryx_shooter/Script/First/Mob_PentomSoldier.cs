@@ -532,7 +532,7 @@ public class Mob_PentomSoldier : Mob
 		{
 			if (myUIFollowTarget.gameObject.activeSelf)
 			{
-				float currentShootAccuracy = (float)myGun.realShootAccuracy * 100.0f;
+				float currentShootAccuracy = (float)myGun.realShootAccuracy * 1000.0f;
 				currentShootAccuracy = Mathf.Floor(currentShootAccuracy);
 				currentShootAccuracy /= 10.0f;
 				
