@@ -538,7 +538,7 @@ public class Mob : MonoBehaviour
 		{
 			if (true == myUIFollowTarget.gameObject.activeSelf)
 			{
-				float currentShootAccuracy = myGun.realShootAccuracy * 100f;
+				float currentShootAccuracy = myGun.realShootAccuracy * 1000f;
 				currentShootAccuracy = Mathf.Floor (currentShootAccuracy);
 				currentShootAccuracy /= 10f;
 				myUILabel.text = weaponString + currentShootAccuracy + "%]";
