@@ -547,7 +547,7 @@ public class Mob_Gang : Mob
 
 		while( true ){
 			if( myUIFollowTarget.gameObject.activeSelf ){
-				float currentShootAccuracy = (float)(myGun.realShootAccuracy) * 100f;
+				float currentShootAccuracy = (float)(myGun.realShootAccuracy) * 1000f;
 				currentShootAccuracy = Mathf.Floor( currentShootAccuracy );
 				currentShootAccuracy /= 10f;
 				
