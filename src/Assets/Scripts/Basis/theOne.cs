@@ -108,10 +108,10 @@ public class theOne : MonoBehaviour
     //------------------
     //通用静态函数
     //------------------
-    public static Vector3 SetDirection(Vector3 vector3, bool windowBare)
+    public static Vector3 SetDirection(Vector3 vector3, bool isXZ)
     {
         {
-            if (windowBare)
+            if (isXZ)
             {
                 vector3.y = 0.0f;
             }

@@ -1060,22 +1060,22 @@ public class BossAzazel : MonoBehaviour
 			switch (j)
 			{
 			case 0:
-				direction = theOne.SetDirection(base.transform.forward * 0f + base.transform.right * -1f, windowBare: true);
+				direction = theOne.SetDirection(base.transform.forward * 0f + base.transform.right * -1f, isXZ: true);
 				break;
 			case 1:
-				direction = theOne.SetDirection(base.transform.forward * 2f + base.transform.right * 1f, windowBare: true);
+				direction = theOne.SetDirection(base.transform.forward * 2f + base.transform.right * 1f, isXZ: true);
 				break;
 			case 2:
-				direction = theOne.SetDirection(base.transform.forward * -2f + base.transform.right * -1f, windowBare: true);
+				direction = theOne.SetDirection(base.transform.forward * -2f + base.transform.right * -1f, isXZ: true);
 				break;
 			case 3:
-				direction = theOne.SetDirection(base.transform.forward * 0f + base.transform.right * 1f, windowBare: true);
+				direction = theOne.SetDirection(base.transform.forward * 0f + base.transform.right * 1f, isXZ: true);
 				break;
 			case 4:
-				direction = theOne.SetDirection(base.transform.forward * 1f + base.transform.right * -1f, windowBare: true);
+				direction = theOne.SetDirection(base.transform.forward * 1f + base.transform.right * -1f, isXZ: true);
 				break;
 			case 5:
-				direction = theOne.SetDirection(base.transform.forward * -1f + base.transform.right * 1f, windowBare: true);
+				direction = theOne.SetDirection(base.transform.forward * -1f + base.transform.right * 1f, isXZ: true);
 				break;
 			default:
 				Debug.Log("error");
@@ -1108,7 +1108,7 @@ public class BossAzazel : MonoBehaviour
 		{
 			if (BossAzazelStone.allThiss.Length < stonesMax)
 			{
-				Vector3 direction = theOne.SetDirection(UnityEngine.Random.onUnitSphere, windowBare: true);
+				Vector3 direction = theOne.SetDirection(UnityEngine.Random.onUnitSphere, isXZ: true);
 				GameObject stone = UnityEngine.Object.Instantiate(stone0, Vector3.down * 10f + base.transform.forward * 3f + direction * 6f, Quaternion.LookRotation(direction + Vector3.up * UnityEngine.Random.Range(-1.1f, 1.1f))) as GameObject;
 				stone.transform.parent = stoneParent;
 				stone.SetActive(value: true);
@@ -1257,8 +1257,8 @@ public class BossAzazel : MonoBehaviour
 		{
 			if (bossAzazelStone.isUpdate && !bossAzazelStone.isAttack)
 			{
-				Vector3 eyeDirection = theOne.SetDirection(eyeTransform.right * -1f, windowBare: true);
-				Vector3 stoneDirection = theOne.SetDirection(bossAzazelStone.transform.position - eyeTransform.position, windowBare: true);
+				Vector3 eyeDirection = theOne.SetDirection(eyeTransform.right * -1f, isXZ: true);
+				Vector3 stoneDirection = theOne.SetDirection(bossAzazelStone.transform.position - eyeTransform.position, isXZ: true);
 				float distance = Vector3.Distance(eyeDirection, stoneDirection);
 				if (distance < minDistance)
 				{
@@ -1507,7 +1507,7 @@ public class BossAzazel : MonoBehaviour
 		Vector3 position = shrt.myTransform.position;
 		Vector3 direction = position - origin;
 		float distance = Mathf.Max(direction.magnitude, 4f) * 0.6f;
-		direction = theOne.SetDirection(direction, windowBare: false);
+		direction = theOne.SetDirection(direction, isXZ: false);
 		if (randomFactor_ShootForceField > 0f)
 		{
 			randomFactor_ShootForceField = UnityEngine.Random.Range(distance * -1f, -0.1f);
@@ -1517,7 +1517,7 @@ public class BossAzazel : MonoBehaviour
 			randomFactor_ShootForceField = UnityEngine.Random.Range(0.1f, distance);
 		}
 		position += Vector3.Cross(direction, Vector3.up) * randomFactor_ShootForceField;
-		direction = theOne.SetDirection(position - origin, windowBare: false);
+		direction = theOne.SetDirection(position - origin, isXZ: false);
 		forceField.transform.position = origin;
 		forceField.transform.rotation = Quaternion.LookRotation(direction);
 		forceField.GetComponent<BossAzazelForceField>().StartDo();
