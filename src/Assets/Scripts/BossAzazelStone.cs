@@ -211,9 +211,8 @@ public class BossAzazelStone : MonoBehaviour
             }
         }
     }
-    public void SetAttack(bool s)
+    public void SetAttack(bool onOff)
     {
-        bool onOff = s;
         if (onOff == isAttack)
         {
             return;

@@ -1181,7 +1181,7 @@ public class BossAzazel : MonoBehaviour
 					if (i > 0)
 					{
 						myAudio.PlayOneShot(AudioClips[9]);
-						bTransform.GetComponent<BossAzazelStone>().SetAttack(s: true);
+						bTransform.GetComponent<BossAzazelStone>().SetAttack(onOff: true);
 					}
 					break;
 				}
@@ -1190,12 +1190,12 @@ public class BossAzazel : MonoBehaviour
 				if (i == 0)
 				{
 					myAudio.PlayOneShot(AudioClips[9]);
-					bTransform.GetComponent<BossAzazelStone>().SetAttack(s: true);
+					bTransform.GetComponent<BossAzazelStone>().SetAttack(onOff: true);
 				}
 				if (i == 5)
 				{
 					myAudio.PlayOneShot(AudioClips[9]);
-					bTransform.GetComponent<BossAzazelStone>().SetAttack(s: true);
+					bTransform.GetComponent<BossAzazelStone>().SetAttack(onOff: true);
 					break;
 				}
 				yield return new WaitForSeconds(0.4f);
