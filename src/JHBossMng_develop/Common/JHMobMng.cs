@@ -59,7 +59,7 @@ public class JHMobMng : MonoBehaviour
     private float     m_fCurrTime = 0.0f;
     private int       m_nSpawnCnt = 0;
 
-    private int aa = 0;
+    private int createdCount = 0;
 
     private bool m_bBossPending = false;
 
@@ -157,7 +157,7 @@ public class JHMobMng : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.8f);
-        aa++;
+        createdCount++;
     }
 
     public IEnumerator CreateBoss()
@@ -195,7 +195,7 @@ public class JHMobMng : MonoBehaviour
         }
 
         yield return new WaitForSeconds(0.8f);
-        aa++;
+        createdCount++;
     }
 
     //---------------------------------------- destroy

@@ -275,10 +275,10 @@ public class Mob_Agari_DBoss : Mob
 				
 				Vector3 sca = myCharaModelTransform.localScale;
 				
-				float FF = sca.x + 0.05f;
+				float grownScale = sca.x + 0.05f;
 				
-				if(FF > 1.0f)
-					FF = 1.0f;
+				if(grownScale > 1.0f)
+					grownScale = 1.0f;
 				
 
 				
@@ -293,17 +293,17 @@ public class Mob_Agari_DBoss : Mob
 					m_pSp.transform.position = m_pHead.transform.position + Vector3.forward * 0.5f;
 
 					if(j > 1.2f){
-						GameObject temp2 = Instantiate(m_pEatEffect, m_pSp.transform.position, m_pEatEffect.transform.rotation) as GameObject;
-						temp2.transform.parent = m_pHead.transform;
+						GameObject eatEffect = Instantiate(m_pEatEffect, m_pSp.transform.position, m_pEatEffect.transform.rotation) as GameObject;
+						eatEffect.transform.parent = m_pHead.transform;
 					}else if (j > 0.6f && j < 0.56f) {
-						GameObject temp2 = Instantiate(m_pEatEffect, m_pHead.transform.position, m_pEatEffect.transform.rotation) as GameObject;
-						temp2.transform.parent = m_pHead.transform;
+						GameObject eatEffect = Instantiate(m_pEatEffect, m_pHead.transform.position, m_pEatEffect.transform.rotation) as GameObject;
+						eatEffect.transform.parent = m_pHead.transform;
 					}
 
 					yield return null;
 				}
-				GameObject temp3 = Instantiate(m_pEatEffect, m_pHead.transform.position, m_pEatEffect.transform.rotation) as GameObject;
-				temp3.transform.parent = m_pHead.transform;
+				GameObject eatenEffect = Instantiate(m_pEatEffect, m_pHead.transform.position, m_pEatEffect.transform.rotation) as GameObject;
+				eatenEffect.transform.parent = m_pHead.transform;
 				
 				float addMaxHP = hitPointMax * 0.05f;
 				float addHP = 1000;
@@ -325,7 +325,7 @@ public class Mob_Agari_DBoss : Mob
 					}
 					m_pSp.transform.position = m_pHead.transform.position + Vector3.forward * 0.5f;
 					
-					sca.x = Mathf.Lerp(sca.x, FF, j/2);
+					sca.x = Mathf.Lerp(sca.x, grownScale, j/2);
 					sca.y = sca.x;
 					sca.z = sca.x;
 					myCharaModelTransform.localScale = sca;
@@ -337,7 +337,7 @@ public class Mob_Agari_DBoss : Mob
 					break;
 				}
 
-				sca.x = FF;
+				sca.x = grownScale;
 				sca.y = sca.x;
 				sca.z = sca.x;
 

@@ -801,8 +801,8 @@ public class Mob_Zombie_DBoss : Mob
                     }
                     else
                     {
-                        int abc = Random.Range(0, 4);
-                        if (abc == 0)
+                        int restChance = Random.Range(0, 4);
+                        if (restChance == 0)
                         {
                             timeTo_stopRestLoaming = Time.time + 2f;
                             waypointNumber--;

@@ -197,8 +197,8 @@ public class Mob_Firebat : Mob {
 						m_fHitDash = Time.time + 0.5f;
 					}
 
-					float BaarVi = Vector3.Distance(hittingCollider.transform.position, transform.position);
-					if(BaarVi < 1.5f){
+					float distanceToCollider = Vector3.Distance(hittingCollider.transform.position, transform.position);
+					if(distanceToCollider < 1.5f){
 
 						MvO_Barrel thisBarrel = hittingCollider.attachedRigidbody.GetComponent<MvO_Barrel>();
 						if(thisBarrel != null) {

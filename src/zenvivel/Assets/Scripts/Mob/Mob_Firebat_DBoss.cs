@@ -125,8 +125,8 @@ public class Mob_Firebat_DBoss : Mob
                 myHPUILabel = temp.transform.Find("Top/Label_hitPoint").GetComponent<UILabel>();
                                 
                 myHPUIFill.fillAmount = (float)hitPoint / (float)hitPointMax;
-                int temp2 = (int)hitPoint;
-                string sDrawHP = temp2.ToString() + "/" + hitPointMax.ToString();
+                int currentHP = (int)hitPoint;
+                string sDrawHP = currentHP.ToString() + "/" + hitPointMax.ToString();
                 myHPUILabel.text = sDrawHP;
                 if (Application.loadedLevelName == "Frame002")
                 {
