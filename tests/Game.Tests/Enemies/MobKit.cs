@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-// The shared set-up of the job tests: the game booted as Start builds it (Scene.BuildBoot: its level floor at y 0) with
+// The shared set-up of the mob tests: the game booted as Start builds it (Scene.BuildBoot: its level floor at y 0) with
 // the player at the origin facing +z; a mob as a level's prefab holds one, registered in MobsManager as the spawners do;
 // a level's explosion prefabs; and the player's shots.
 public static class MobKit

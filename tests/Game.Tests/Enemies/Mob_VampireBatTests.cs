@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Mob_VampireBat (dash kick and spin) and Mob_VampireBat2 (clings to the player): one job.
+// Mob_VampireBat (dash kick and spin) and Mob_VampireBat2 (clings to the player).
 public class Mob_VampireBatTests : GameTest
 {
 	static T MakeBat<T>(Vector3 position) where T : Mob

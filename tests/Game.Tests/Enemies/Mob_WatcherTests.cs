@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Mob_Watcher (fires phase balls) and Mob_Watcher_0609 (paralysing gaze): one job.
+// Mob_Watcher (fires phase balls) and Mob_Watcher_0609 (paralysing gaze).
 public class Mob_WatcherTests : GameTest
 {
 	static GameObject PhaseBall()
