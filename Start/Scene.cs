@@ -145,7 +145,7 @@ public static class Scene
 			snipe.disableColor = Color.gray;
 			Node("Ring", mark.transform, typeof(MeshRenderer), typeof(simpleRotateBillboard));
 		}
-		one.gos[21].AddComponent<ParticleSystem>();
+		one.gos[(int)resource.Effect.ashDissolve].AddComponent<ParticleSystem>();
 		one.audio_hitBarrel = Clip("hitBarrel", 1);
 		one.audio_hitChainlink = Clip("hitChainlink", 1);
 		one.audioClips = Clips("theOne", 10, 1);

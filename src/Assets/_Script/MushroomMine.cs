@@ -164,7 +164,7 @@ public class MushroomMine : MonoBehaviour {
 	}
 
 	void SetMySmallExplosion() {
-		GameObject go = (GameObject)Instantiate(theOne.oneThis.gos[4], transform.position, theOne.oneThis.gos[4].transform.rotation);
+		GameObject go = (GameObject)Instantiate(theOne.oneThis.gos[(int)theOne.GOCode.explosionSmall], transform.position, theOne.oneThis.gos[(int)theOne.GOCode.explosionSmall].transform.rotation);
 		go.SetActive(true);
 	}
 

@@ -91,7 +91,7 @@ public class BossPangTests : GameTest
 		Assert.All(halves, h => Assert.Equal(4, h.duplicateLevel));
 		Assert.All(halves, h => Assert.Equal(4f, h.moveSpeed));
 		Assert.All(halves, h => Assert.Equal(530f * 0.6f * 0.6f * 0.6f * 0.6f, (float)h.hitPointMax, 2));
-		Assert.Equal(1, BossKit.Count(Scene.One.gos[4]));
+		Assert.Equal(1, BossKit.Count(Scene.One.gos[(int)theOne.GOCode.explosionSmall]));
 
 		BossPang smallest = manager.NewOne(5, new Vector3(0f, 0f, 5f));
 		Engine.Step();
@@ -140,6 +140,6 @@ public class BossPangTests : GameTest
 		cube.SendMessage("HitByGun", BossKit.PlayerGun(1000f));
 		Engine.Step();
 		Assert.True(pang == null);
-		Assert.Equal(1, BossKit.Count(Scene.One.gos[3]));
+		Assert.Equal(1, BossKit.Count(Scene.One.gos[(int)theOne.GOCode.explosionSimple]));
 	}
 }

@@ -167,7 +167,7 @@ public class BossTeemoVayneTests : GameTest
 		shot.SendMessage("HitByGun", BossKit.PlayerGun(200f));
 		Engine.Step();
 		Assert.True(shot == null);
-		Assert.Equal(1, BossKit.Count(Scene.One.gos[4]));
+		Assert.Equal(1, BossKit.Count(Scene.One.gos[(int)theOne.GOCode.explosionSmall]));
 	}
 
 	[Fact]
