@@ -107,6 +107,15 @@ public static class MobKit
 		return go;
 	}
 
+	// a route of two waypoints 4 m to each side of the mob, which it walks from the first
+	public static void Route(Mob mob)
+	{
+		GameObject route = new GameObject("Route");
+		foreach (float x in new[] { 4f, -4f }) Node("wp", route.transform).transform.position = mob.transform.position + new Vector3(x, 0f, 0f);
+		mob.myMobWaypointSet = route.AddComponent<MobWaypointSet>();
+		mob.waypointNumber = 0;
+	}
+
 	// the player's right-hand gun, and one of its shots reaching the mob's body as Gun.Shoot hands it over
 	public static Gun PlayerGun { get { return Scene.Player.mySBPC.myGun_R; } }
 	public static void Shoot(Mob mob) { mob.myShootableObject.SendHitByGun(PlayerGun); }

@@ -75,11 +75,7 @@ public class Mob_WatcherTests : GameTest
 		shooterRoot player = MobKit.Boot(true);
 		Mob_Watcher_0609 watcher = MobKit.Make<Mob_Watcher_0609>(new Vector3(0f, 0f, 9f), typeof(Animator));
 		MobKit.Node("Microwave", watcher.transform, typeof(LineRenderer), typeof(ParticleSystem));
-		GameObject route = new GameObject("Route");
-		MobKit.Node("wp0", route.transform).transform.position = new Vector3(4f, 0f, 9f);
-		MobKit.Node("wp1", route.transform).transform.position = new Vector3(-4f, 0f, 9f);
-		watcher.myMobWaypointSet = route.AddComponent<MobWaypointSet>();
-		watcher.waypointNumber = 0;
+		MobKit.Route(watcher);
 		MobKit.Wake(watcher);
 		Assert.True(Engine.RunUntil(() => watcher.currentMobAIState == Mob.MobAIState.a0Move, 5f));
 		Engine.Run(1f);

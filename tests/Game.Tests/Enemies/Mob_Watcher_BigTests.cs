@@ -59,11 +59,7 @@ public class Mob_Watcher_BigTests : GameTest
 	{
 		shooterRoot player = MobKit.Boot(true);
 		Mob_Watcher_Big eye = MakeEye(new Vector3(0f, 0f, 9f));
-		GameObject route = new GameObject("Route");
-		MobKit.Node("wp0", route.transform).transform.position = new Vector3(4f, 0f, 9f);
-		MobKit.Node("wp1", route.transform).transform.position = new Vector3(-4f, 0f, 9f);
-		eye.myMobWaypointSet = route.AddComponent<MobWaypointSet>();
-		eye.waypointNumber = 0;
+		MobKit.Route(eye);
 		MobKit.Wake(eye);
 		Assert.True(Engine.RunUntil(() => eye.currentMobAIState == Mob.MobAIState.a0Move, 5f));
 		Engine.Run(1f);
