@@ -242,9 +242,9 @@ public class Mob_Firebat_DBoss : Mob
         yield return null;
 
         float m_fCheckTime = 0.0f;
+        bool bAttacked = false;
         while(m_fCheckTime < fTime)
         {
-            bool bAttacked = false;
             Collider[] thisColliders = Physics.OverlapSphere(transform.position + transform.forward*0.5f, 0.8f);
 			
             for (int i = 0; i < thisColliders.Length ; i ++)

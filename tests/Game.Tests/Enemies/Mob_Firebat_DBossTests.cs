@@ -65,4 +65,16 @@ public class Mob_Firebat_DBossTests : GameTest
 		m.StartHit(500f, Mob.AttackType.explosion, Vector3.zero);
 		Assert.Equal(2000f, (float)m.hitPoint);
 	}
+
+	// Its dash hurts the player in its way once, however long he stays there.
+	[Fact]
+	public void ADashHitsThePlayerInItsWayOnce()
+	{
+		shooterRoot player = MobKit.Boot();
+		Mob_Firebat_DBoss m = BigFirebat(new Vector3(0f, 0f, 1f));
+		Engine.Step();
+		m.StartCoroutine("Dash");
+		Assert.True(Engine.RunUntil(() => m.currentSolidAction == Mob.SolidAction.none, 4f));
+		Assert.Equal(1, player.ImHit);
+	}
 }
