@@ -73,9 +73,10 @@ public class IfMobileDestroyTests : GameTest
 
 public class IfHardModeTests : GameTest
 {
-	// It turns its object on in hard mode at Start, which an object only gets while it is on: a hidden one stays hidden.
+	// At Start its object stays on in hard mode and goes off in normal mode; Start only comes while the object is on, so
+	// a hidden one stays hidden.
 	[Fact]
-	public void AShownObjectStaysInBothModesAndAHiddenOneIsNotShown()
+	public void AShownObjectStaysInHardModeAndGoesInNormalModeAndAHiddenOneIsNotShown()
 	{
 		shooterRoot player = LevelKit.Boot();
 		player.HardMode = true;
@@ -88,6 +89,6 @@ public class IfHardModeTests : GameTest
 		player.HardMode = false;
 		IfHardMode normal = Make<IfHardMode>("HardTurret");
 		Engine.Step();
-		Assert.True(normal.gameObject.activeSelf);
+		Assert.False(normal.gameObject.activeSelf);
 	}
 }
